@@ -1,0 +1,14 @@
+namespace Mahjong.Scenes.Test
+{
+    /// <summary>
+    /// Selection modes for choosing a tile.
+    /// </summary>
+    public enum ChooseMjType
+    {
+        Pai,
+        Rascal,
+        Pen,
+        MingGang,
+        AnGang
+    }
+}

@@ -1,0 +1,11 @@
+namespace Mahjong.StaticHelpers
+{
+    /// <summary>
+    /// Direction for stepping through deals.
+    /// </summary>
+    public enum DealType
+    {
+        Next,
+        Last
+    }
+}
