@@ -7,40 +7,6 @@ using pbr = global::Google.Protobuf.Reflection;
 using scg = global::System.Collections.Generic;
 namespace Proto.ProtoInterface {
 
-  /// <summary>Holder for reflection information generated from Tcp/TcpRess/GamePlay/Proto_FaRes.proto</summary>
-  public static class ProtoFaResReflection {
-    #region Descriptor
-    /// <summary>File descriptor for Tcp/TcpRess/GamePlay/Proto_FaRes.proto</summary>
-    public static pbr::FileDescriptor Descriptor {
-      get { return descriptor; }
-    }
-    private static pbr::FileDescriptor descriptor;
-
-    /// <summary>
-    /// Runs once, on first access to Descriptor. The dependency array must list
-    /// ProtoMsgResInfoReflection.Descriptor because the MsgResInfo field refers to that message
-    /// type.
-    /// </summary>
-    static ProtoFaResReflection() {
-      byte[] descriptorData = global::System.Convert.FromBase64String(
-          string.Concat(
-            "CihUY3AvVGNwUmVzcy9HYW1lUGxheS9Qcm90b19GYVJlcy5wcm90bxoWUHJv",
-            "dG9fTXNnUmVzSW5mby5wcm90byK7AQoLUHJvdG9fRmFSZXMSEQoJVXNlcklu",
-            "ZGV4GAEgASgREg8KB0dldEl0ZW0YAiABKBESCwoDR0hIGAMgASgIEg8KB0Zh",
-            "SW5kZXgYBCABKBESEwoLSW5zZXJ0SW5kZXgYBSABKBESJQoKTXNnUmVzSW5m",
-            "bxgGIAEoCzIRLlByb3RvX01zZ1Jlc0luZm8SEAoIVGltZVRpY2sYByABKBJC",
-            "F6oCFFByb3RvLlByb3RvSW50ZXJmYWNlYgZwcm90bzM="));
-      // The name array must match Proto_FaRes's property names and be listed in field order, since
-      // reflection binds accessors by these strings.
-      descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
-          new pbr::FileDescriptor[] { global::Proto.ProtoInterface.ProtoMsgResInfoReflection.Descriptor, },
-          new pbr::GeneratedClrTypeInfo(null, new pbr::GeneratedClrTypeInfo[] {
-            new pbr::GeneratedClrTypeInfo(typeof(global::Proto.ProtoInterface.Proto_FaRes), global::Proto.ProtoInterface.Proto_FaRes.Parser, new[]{ "UserIndex", "GetItem", "GHH", "FaIndex", "InsertIndex", "MsgResInfo", "TimeTick" }, null, null, null)
-          }));
-    }
-    #endregion
-
-  }
   #region Messages
   public sealed class Proto_FaRes : pb::IMessage<Proto_FaRes> {
     /// <summary>

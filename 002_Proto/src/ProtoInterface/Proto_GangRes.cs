@@ -104,10 +104,10 @@ namespace Proto.ProtoInterface {
     /// <summary>Field number for the "GangType" field.</summary>
     public const int GangTypeFieldNumber = 2;
     /// <summary>
-    /// NullGang is this field's default and is treated like 0 for the other fields: it is not
+    /// UnKnow is this field's default and is treated like 0 for the other fields: it is not
     /// written, not hashed and never merged over an existing value.
     /// </summary>
-    private global::Proto.ProtoInterface.Proto_GangType gangType_ = global::Proto.ProtoInterface.Proto_GangType.NullGang;
+    private global::Proto.ProtoInterface.Proto_GangType gangType_ = global::Proto.ProtoInterface.Proto_GangType.UnKnow;
     /// <summary>
     /// 杠的类型
     /// </summary>
@@ -260,7 +260,7 @@ namespace Proto.ProtoInterface {
       // Default values are skipped, the same rule WriteTo uses.
       int hash = 1;
       if (UserIndex != 0) hash ^= UserIndex.GetHashCode();
-      if (GangType != global::Proto.ProtoInterface.Proto_GangType.NullGang) hash ^= GangType.GetHashCode();
+      if (GangType != global::Proto.ProtoInterface.Proto_GangType.UnKnow) hash ^= GangType.GetHashCode();
       if (GHH != false) hash ^= GHH.GetHashCode();
       if (GanItemNum != 0) hash ^= GanItemNum.GetHashCode();
       if (GetItem != 0) hash ^= GetItem.GetHashCode();
@@ -290,7 +290,7 @@ namespace Proto.ProtoInterface {
       }
       // Enums are written as plain varints, not zigzag, so a negative enum value would take ten
       // bytes. 16 = 2 << 3 | 0.
-      if (GangType != global::Proto.ProtoInterface.Proto_GangType.NullGang) {
+      if (GangType != global::Proto.ProtoInterface.Proto_GangType.UnKnow) {
         output.WriteRawTag(16);
         output.WriteEnum((int) GangType);
       }
@@ -344,7 +344,7 @@ namespace Proto.ProtoInterface {
       if (UserIndex != 0) {
         size += 1 + pb::CodedOutputStream.ComputeSInt32Size(UserIndex);
       }
-      if (GangType != global::Proto.ProtoInterface.Proto_GangType.NullGang) {
+      if (GangType != global::Proto.ProtoInterface.Proto_GangType.UnKnow) {
         // The enum size is that of the raw int, not zigzag. This matches the WriteEnum call above.
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) GangType);
       }
@@ -385,11 +385,11 @@ namespace Proto.ProtoInterface {
         return;
       }
       // Only non-default source values overwrite, so merging can never clear a field to 0, false
-      // or NullGang.
+      // or UnKnow.
       if (other.UserIndex != 0) {
         UserIndex = other.UserIndex;
       }
-      if (other.GangType != global::Proto.ProtoInterface.Proto_GangType.NullGang) {
+      if (other.GangType != global::Proto.ProtoInterface.Proto_GangType.UnKnow) {
         GangType = other.GangType;
       }
       if (other.GHH != false) {
