@@ -144,7 +144,7 @@ namespace Mahjong.CS_Share {
 			return redisUser;
 		}
 
-		public static Proto_HuInfo GeneHuInfo( Proto_HuRes huRes,
+		public static Proto_HuInfo GeneHuInfo(this Proto_HuRes huRes,
 			int                                            dealer, int huTimes, int rascal,
 			int                                            playTime, IEnumerable<int> useTime )
 		{

@@ -82,8 +82,8 @@ namespace Mahjong.Entities
         public override void GanItem(Proto_GangType gangType, int itemRealNum,out int existPenIndex)
         {
             base.GanItem(gangType, itemRealNum, out existPenIndex);
-            // Only a self gang rechecks the sign-up limit.
-            if (gangType == Proto_GangType.Self)
+            // Only a gang on a discard, counted as a pen, rechecks the sign-up limit.
+            if (gangType == Proto_GangType.GangOther)
             {
                 CheckPenGangTimes();
             }

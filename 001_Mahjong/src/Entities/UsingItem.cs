@@ -97,7 +97,7 @@ namespace Mahjong.Entities
                 int itemShowNum = itemRealNum.ToShowNum();
                 switch ( gangType )
                 {
-                    case Proto_GangType.Concealed://暗杠。
+                    case Proto_GangType.AnGang://暗杠。
 
                         // A concealed gang consumes four hand tiles and stores code 20 with no
                         // seat.
@@ -105,7 +105,7 @@ namespace Mahjong.Entities
 
                         UnNormalsAddOne( itemRealNum * 100 + 20 );
                         break;
-                    case Proto_GangType.Bu://补杠。
+                    case Proto_GangType.GangSelf://补杠。
 
                         // The hand is trimmed by four here while the existing pung entry is
                         // rewritten in place.
@@ -113,7 +113,7 @@ namespace Mahjong.Entities
 
                         UnNormalsChangePenToGang( itemRealNum, out existPenIndex );
                         break;
-                    case Proto_GangType.Direct://直杠
+                    case Proto_GangType.GangOther://直杠
 
                         int itemRealNumb = MjHelper.LastPlayedItemShowNum.ToRealNum();
                         int index = MjHelper.ConvertUserToReal( MjHelper.LastPlayedUserShowIndex );

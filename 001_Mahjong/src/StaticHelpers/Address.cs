@@ -56,5 +56,11 @@ namespace Mahjong.StaticHelpers
     public static string TestInfoAddress { get; private set; }
     public static string Host { get; private set; }
 
+    /// <summary>
+    /// With Version, names the log file, so neither holds ':' '/' or a newline.
+    /// </summary>
+    public static string ServerName => ServerIP ?? "NoServerIP";
+    public static string Version => FileReader.Instance.ReadFromFile("version").Trim();
+
   }
 }

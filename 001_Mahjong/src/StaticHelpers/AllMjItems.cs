@@ -82,7 +82,7 @@ namespace Mahjong.StaticHelpers
             return trsf;
         }
 
-        public Transform GetItemByInt(int itemShowNum, bool isGameItem = true, int rascal = -1)
+        public Transform GetItemByInt(int itemShowNum, bool isOpen = true, int rascal = -1)
         {
             if (rascal == -1 && StaticData.CurRoom.Instance.SelfRoomData.RoomData.Rascal > 0)
             {
@@ -91,7 +91,7 @@ namespace Mahjong.StaticHelpers
             int itemNum = itemShowNum.ToRealNum(rascal);
             Transform trsf = CreateItem(itemNum.ToString());
             trsf.GetComponent<Renderer>().material = GetMjMaterial(itemShowNum);
-            if (isGameItem)
+            if (isOpen)
             {
                 _gameItems.Add(trsf);
                 if (itemShowNum > 0)

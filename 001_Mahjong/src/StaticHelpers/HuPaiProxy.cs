@@ -40,11 +40,11 @@ namespace Mahjong.StaticHelpers
                     normalItems.ToList(), unNormalItems.ToList(), lastGetItem, rascal,
                     out _huType, out _huItems, out _result)) return false;
 
-            // When the room's Ghh flag is set, DiguaYiban is added to the win items before the
+            // When the room's Ghh flag is set, Ghh is added to the win items before the
             // allowed-items check, so it alone can make the hand count.
             if (StaticData.CurRoom.Instance.SelfRoomData.RoomData.Ghh)
             {
-                _huItems.Add(Proto_HuItems.DiguaYiban);
+                _huItems.Add(Proto_HuItems.Ghh);
             }
 
             foreach (Proto_HuItems t in _huItems)

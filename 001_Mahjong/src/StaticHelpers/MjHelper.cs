@@ -8,8 +8,6 @@ using Mahjong.StaticData;
 using Mahjong.StaticHelpers;
 using Proto.ProtoInterface;
 using Proto.ProtoTransfers.Interfaces;
-using Proto.ProtoTransfers.Mjs;
-using Proto.ProtoTransfers.Rooms;
 using UnityEngine;
 using _Arr_sint32 = Proto.ProtoInterface._Arr_sint32;
 
@@ -89,7 +87,7 @@ namespace Mahjong.StaticHelpers
         /// <summary>
         /// Returns a copy, so callers can change the result without changing the tracked set.
         /// </summary>
-        public static List<Transform> GetAllKnowItems(int realNum)
+        public static List<Transform> GetAllKnowItems(this int realNum)
         {
             if (!AllKnowItems.ContainsKey(realNum))
             {
@@ -149,7 +147,7 @@ namespace Mahjong.StaticHelpers
         /// Rotates seats so the local player is position 0; with SelfIndex 2, seat 1 becomes (1 + 4
         /// - 2) % 4 = 3. The +4 keeps the result non-negative.
         /// </summary>
-        public static int ConvertUserToShow(int realIndex)
+        public static int ConvertUserToShow(this int realIndex)
         {
             return (realIndex + 4 - CurRoom.Instance.SelfRoomData.SelfIndex) % 4;
         }
@@ -162,7 +160,7 @@ namespace Mahjong.StaticHelpers
         /// <summary>
         /// Tile objects are named by their real number; -1 when the name is not a number.
         /// </summary>
-        public static int GetItemRealNum(Transform itemTrsf)
+        public static int GetItemRealNum(this Transform itemTrsf)
         {
             return int.TryParse(itemTrsf.name, out var i) ? i : -1;
         }
@@ -221,7 +219,7 @@ namespace Mahjong.StaticHelpers
         /// When the last two children are within 1 unit on x they are stacked, and the one below is
         /// returned.
         /// </summary>
-        public static Transform GetLastChildTop(Transform trsf)
+        public static Transform GetLastChildTop(this Transform trsf)
         {
             if (trsf.childCount == 1) return trsf.GetChild(trsf.childCount - 1);
             var last = trsf.GetChild(trsf.childCount - 1);
@@ -229,7 +227,7 @@ namespace Mahjong.StaticHelpers
             return Math.Abs(last.localPosition.x - preLast.localPosition.x) < 1 ? preLast : last;
         }
 
-        public static bool IsFaOrRascal(int itemShowNum) =>
+        public static bool IsFaOrRascal(this int itemShowNum) =>
             itemShowNum == 8 || itemShowNum == 99;
 
         #region protected

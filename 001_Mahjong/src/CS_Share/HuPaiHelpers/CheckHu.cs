@@ -93,22 +93,22 @@ namespace Mahjong.CS_Share.HuPaiHelpers
             
             if (normals.Count(s => s == _rascal) == 4)
             {
-                _huItems.Add(Proto_HuItems.ShiBanLai);
+                _huItems.Add(Proto_HuItems.SiGeZuan);
             }
 
             for (var i = 0; i < faCount; i++)
             {
-                _huItems.Add(Proto_HuItems.YiFan);
+                _huItems.Add(Proto_HuItems.Fa);
             }
 
             if (ghh)
             {
-                _huItems.Add(Proto_HuItems.HaiDi);
+                _huItems.Add(Proto_HuItems.Ghh);
             }
 
             if (!_result.Contains(RASCAL))
             {
-                _huItems.Add(Proto_HuItems.ChuBao);
+                _huItems.Add(Proto_HuItems.YingDu);
             }
 
             if (huType == Proto_HuType.ShiSanLan)
@@ -123,7 +123,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
 
             if (_unNormals.All(s => s.GetPenGangType() == PenGangType.AnGang))
             {
-                _huItems.Add(Proto_HuItems.AnGang);
+                _huItems.Add(Proto_HuItems.MenQing);
             }
 
             _normalTypeCount = new int[TYPE_LENGTH];
@@ -135,7 +135,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
 
             switch (huType)
             {
-                case Proto_HuType.Qidui:
+                case Proto_HuType.QiDui:
                     if (!CheckQiDui())
                     {
                         return false;
@@ -231,11 +231,11 @@ namespace Mahjong.CS_Share.HuPaiHelpers
                 case 2:
                     //有花色
                     _huItems.Add(huType[4] + huType[5] == 0
-                        ? Proto_HuItems.YiSe
-                        : Proto_HuItems.YiSeDui);
+                        ? Proto_HuItems.QingYiSe
+                        : Proto_HuItems.HunYiSe);
                     break;
                 case 3:
-                    _huItems.Add(Proto_HuItems.QingYiSe);
+                    _huItems.Add(Proto_HuItems.FengYiSe);
                     break;
             }
 
@@ -286,7 +286,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
                 }
             }
 
-            _huItems.Add(Proto_HuItems.AnGang);
+            _huItems.Add(Proto_HuItems.MenQing);
             _huItems.Add(Proto_HuItems.ShiSanLan);
 
             return true;
@@ -303,7 +303,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
             {
                 if (_result[0] == _lastGetShowNum || _lastGetShowNum == _rascal && _result[0] == ZHONG_NUM)
                 {
-                    _huItems.Add(Proto_HuItems.HunDiao);
+                    _huItems.Add(Proto_HuItems.PaoFen);
                 }
             }
 
@@ -339,7 +339,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
 
                     if (exists.Contains(_result[i]))
                     {
-                        _huItems.Add(Proto_HuItems.LangQiDui);
+                        _huItems.Add(Proto_HuItems.HaoQi);
                     }
                     else
                     {
@@ -348,7 +348,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
                 }
             }
 
-            _huItems.Add(Proto_HuItems.HaoHuaQiDui);
+            _huItems.Add(Proto_HuItems.QiDui);
 
             return true;
         }
@@ -387,7 +387,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
             }
 
             _huItems.Add(Proto_HuItems.YiTiaoLong);
-            _huItems.Add(Proto_HuItems.DuanYao);
+            _huItems.Add(Proto_HuItems.JiuZhi);
 
             return true;
         }
@@ -470,11 +470,11 @@ namespace Mahjong.CS_Share.HuPaiHelpers
             {
                 if (_result[startIndex] == ZHONG_NUM)
                 {
-                    _huItems.Add(Proto_HuItems.ZhongFa);
+                    _huItems.Add(Proto_HuItems.Zhong3);
                 }
                 else if (_result[startIndex] == BAI_NUM)
                 {
-                    _huItems.Add(Proto_HuItems.DouFa);
+                    _huItems.Add(Proto_HuItems.Bai3);
                 }
 
                 return true;
@@ -504,7 +504,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
                 //同花色九张(包括神牌)
                 if (total[i] >= 9)
                 {
-                    _huItems.Add(Proto_HuItems.DuanYao);
+                    _huItems.Add(Proto_HuItems.JiuZhi);
 
                     if (i == _rascalType && _addUnNormalZhongRascalNum && total[i] < 12)
                     {
@@ -521,20 +521,20 @@ namespace Mahjong.CS_Share.HuPaiHelpers
             foreach (var item in _unNormals){
                 switch (item.GetPenGangNum()) {
                     case MjConst.ZhongNum:
-                        if (!_noUnNormaZhong && !_huItems.Contains(Proto_HuItems.YiSe))
+                        if (!_noUnNormaZhong && !_huItems.Contains(Proto_HuItems.QingYiSe))
                         {
-                            _huItems.Add(Proto_HuItems.ZhongFa);
+                            _huItems.Add(Proto_HuItems.Zhong3);
                         }
                         break;
                     case MjConst.BaiNum:
-                        _huItems.Add(Proto_HuItems.DouFa);
+                        _huItems.Add(Proto_HuItems.Bai3);
                         break;
                 }
 
                 //如果是杠额外记录一次次数
                 if (item.GetPenGangType() != PenGangType.Pen)
                 {
-                    _huItems.Add(Proto_HuItems.BuZhang);
+                    _huItems.Add(Proto_HuItems.Gang);
                 }
             }
         }

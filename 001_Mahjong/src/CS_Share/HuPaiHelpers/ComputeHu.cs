@@ -124,7 +124,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
 
       if (GetRascalCount() == 4)
       {
-        _huItems.Add(Proto_HuItems.Rascal_1111);
+        _huItems.Add(Proto_HuItems.SiGeZuan);
       }
       var result = Compute();
       if (result)
@@ -177,10 +177,10 @@ namespace Mahjong.CS_Share.HuPaiHelpers
 
       if (CheckQiDui())
       {
-        // If seven pairs already holds doubled pairs (NumHu_222), it is kept without trying the
+        // If seven pairs already holds doubled pairs (HaoQi), it is kept without trying the
         // dragon. Otherwise the dragon is tried first, and if it fails, _result is restored to the
         // pair layout before ConfirmQiDui runs.
-        if (_huItems.Contains(Proto_HuItems.NumHu_222))
+        if (_huItems.Contains(Proto_HuItems.HaoQi))
         {
           ConfirmQiDui();
           return true;
@@ -211,7 +211,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
           if (CheckNormalHu())
           {
             _leftZhongHuItems = GetNormalHuPaoFengAndJiuZhi();
-            _leftZhongHuItems.Add(Proto_HuItems.NeedZhongHu);
+            _leftZhongHuItems.Add(Proto_HuItems.Zhong3);
             AddResult3Zhong();
             _leftZhongResult = _result.ToList();
           }
@@ -235,12 +235,12 @@ namespace Mahjong.CS_Share.HuPaiHelpers
         ConfirmNormalHu();
         return true;
       }
-      // Choosing between layouts: the one with PaoFen_222 wins first, then the one with LowJiuZhi.
+      // Choosing between layouts: the one with PaoFen wins first, then the one with JiuZhi.
       // If neither separates them, the layout with the zhong set aside is used.
-      if (_leftZhongHuItems.Contains(Proto_HuItems.PaoFen_222) !=
-          _normalHuItems.Contains(Proto_HuItems.PaoFen_222))
+      if (_leftZhongHuItems.Contains(Proto_HuItems.PaoFen) !=
+          _normalHuItems.Contains(Proto_HuItems.PaoFen))
       {
-        if (_leftZhongHuItems.Contains(Proto_HuItems.PaoFen_222))
+        if (_leftZhongHuItems.Contains(Proto_HuItems.PaoFen))
         {
           ConfirmLeftZhongHu();
         }
@@ -250,10 +250,10 @@ namespace Mahjong.CS_Share.HuPaiHelpers
         }
         return true;
       }
-      if (_leftZhongHuItems.Contains(Proto_HuItems.LowJiuZhi) !=
-          _normalHuItems.Contains(Proto_HuItems.LowJiuZhi))
+      if (_leftZhongHuItems.Contains(Proto_HuItems.JiuZhi) !=
+          _normalHuItems.Contains(Proto_HuItems.JiuZhi))
       {
-        if (_leftZhongHuItems.Contains(Proto_HuItems.LowJiuZhi))
+        if (_leftZhongHuItems.Contains(Proto_HuItems.JiuZhi))
         {
           ConfirmLeftZhongHu();
         }
@@ -301,7 +301,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
         }
       }
       var zeroCount = 0;
-      // Only types 1 to 3 can be missing. Each missing type adds one BeggarsPublicScore, and the
+      // Only types 1 to 3 can be missing. Each missing type adds one Que, and the
       // hand wins only if at least one is missing (the return value).
       for (int i = 1; i < 4; i++)
       {
@@ -324,18 +324,18 @@ namespace Mahjong.CS_Share.HuPaiHelpers
       }
       for (int i = 0; i < zeroCount; i++)
       {
-        _huItems.Add(Proto_HuItems.BeggarsPublicScore);
+        _huItems.Add(Proto_HuItems.Que);
       }
       switch (zeroCount)
       {
         case 2:
           // Two missing types with no tiles of types 4 or 5 give QingYiSe; otherwise
-          // NumHu_123_300.
+          // HunYiSe.
           _huItems.Add(typeCounts[4] + typeCounts[5] == 0
-            ? Proto_HuItems.QingYiSe : Proto_HuItems.NumHu_123_300);
+            ? Proto_HuItems.QingYiSe : Proto_HuItems.HunYiSe);
           break;
         case 3:
-          _huItems.Add(Proto_HuItems.NumHu_222_300_333);
+          _huItems.Add(Proto_HuItems.FengYiSe);
           break;
       }
 
@@ -359,10 +359,10 @@ namespace Mahjong.CS_Share.HuPaiHelpers
       {
         _huItems.Add(Proto_HuItems.YingDu);
       }
-      // With no claimed sets, All returns true, so an open hand with no claims also gets Menqing.
+      // With no claimed sets, All returns true, so an open hand with no claims also gets MenQing.
       if (_unNormals.All(s => s.GetPenGangType() == PenGangType.AnGang))
       {
-        _huItems.Add(Proto_HuItems.Menqing);
+        _huItems.Add(Proto_HuItems.MenQing);
       }
     }
 
@@ -371,9 +371,9 @@ namespace Mahjong.CS_Share.HuPaiHelpers
     /// </summary>
     private bool CheckShiSanLan()
     {
-      // ShiSanLan needs Menqing, at least one wildcard, and at most one wildcard-face copy, which
+      // ShiSanLan needs MenQing, at least one wildcard, and at most one wildcard-face copy, which
       // is then counted as a zhong.
-      if (!_huItems.Contains(Proto_HuItems.Menqing) ||
+      if (!_huItems.Contains(Proto_HuItems.MenQing) ||
       _huItems.Contains(Proto_HuItems.YingDu) || _changedZhongCount > 1)
       {
         return false;
@@ -468,7 +468,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
           }
           _result.Add(normal[j]);
           _result.Add(normal[j + 1]);
-          // Two pairs of the same tile in a row count as one doubled pair, adding a NumHu_222.
+          // Two pairs of the same tile in a row count as one doubled pair, adding a HaoQi.
           if (lastSameNum == normal[j])
           {
             doubleCount++;
@@ -484,7 +484,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
       }
       for (int i = 0; i < doubleCount; i++)
       {
-        _huItems.Add(Proto_HuItems.NumHu_222);
+        _huItems.Add(Proto_HuItems.HaoQi);
       }
       return true;
     }
@@ -495,11 +495,11 @@ namespace Mahjong.CS_Share.HuPaiHelpers
       _huType = Proto_HuType.QiDui;
       if (CheckQiDuiPaoFeng())
       {
-        _huItems.Add(Proto_HuItems.PaoFen_222);
+        _huItems.Add(Proto_HuItems.PaoFen);
       }
       if (CheckQiDuiJiuZhi())
       {
-        _huItems.Add(Proto_HuItems.LowJiuZhi);
+        _huItems.Add(Proto_HuItems.JiuZhi);
       }
     }
 
@@ -552,7 +552,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
     {
       var typeCounts = new int[TYPE_LENGTH];
       // The seven pairs of two tiles are counted per type. Types 4 and 5 are merged, and 9 or more
-      // in one type gives LowJiuZhi.
+      // in one type gives JiuZhi.
       for (int i = 0; i < 7; i++)
       {
         AddTypeCount(i * 2, 2, typeCounts);
@@ -658,12 +658,12 @@ namespace Mahjong.CS_Share.HuPaiHelpers
 
     private void ConfirmDragon()
     {
-      _huType = Proto_HuType.Dragon;
+      _huType = Proto_HuType.YiTiaoLong;
       _huItems.Add(Proto_HuItems.YiTiaoLong);
-      _huItems.Add(Proto_HuItems.LowJiuZhi);
+      _huItems.Add(Proto_HuItems.JiuZhi);
       if (CheckDragonPaoFen())
       {
-        _huItems.Add(Proto_HuItems.PaoFen_222);
+        _huItems.Add(Proto_HuItems.PaoFen);
       }
       TryAddDragonSpecialFa();
     }
@@ -694,7 +694,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
 
       if (_result.Last() == ZHONG_NUM)
       {
-        _huItems.Add(Proto_HuItems.NeedZhongHu);
+        _huItems.Add(Proto_HuItems.Zhong3);
         return;
       }
       if (_changedZhongCount < 3)
@@ -703,7 +703,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
       }
       if (_result.Last() == _rascal)
       {
-        _huItems.Add(Proto_HuItems.NeedZhongHu);
+        _huItems.Add(Proto_HuItems.Zhong3);
         return;
       }
       // This searches the nine straight slots, indices 2 to 10.
@@ -715,10 +715,10 @@ namespace Mahjong.CS_Share.HuPaiHelpers
       if (_result[11] == _rascal && _result[12] == _rascal)
       {
         ExchangeIndex(_result, rascalIndex, 13);
-        _huItems.Add(Proto_HuItems.NeedZhongHu);
+        _huItems.Add(Proto_HuItems.Zhong3);
         return;
       }
-      if (_huItems.Contains(Proto_HuItems.PaoFen_222))
+      if (_huItems.Contains(Proto_HuItems.PaoFen))
       {
         return;
       }
@@ -753,7 +753,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
       {
         _result[i] = _rascal;
       }
-      _huItems.Add(Proto_HuItems.NeedZhongHu);
+      _huItems.Add(Proto_HuItems.Zhong3);
     }
 
     #endregion
@@ -1107,7 +1107,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
         if (finalTypeCount[i] >= 9)
         {
           // When nine only comes from claimed zhong sets added to the wildcard's type, the later
-          // NeedZhongHu for those sets is suppressed.
+          // Zhong3 for those sets is suppressed.
           if (i == _rascalType && _addUnNormalZhongRascalNum && finalTypeCount[i] < 12)
           {
             _noUnNormaZhong = true;
@@ -1173,11 +1173,11 @@ namespace Mahjong.CS_Share.HuPaiHelpers
       var items = new List<Proto_HuItems>();
       if (CheckAlreadyPaoFeng())
       {
-        items.Add(Proto_HuItems.PaoFen_222);
+        items.Add(Proto_HuItems.PaoFen);
       }
       if (CheckNormalJiuZhiWithHead())
       {
-        items.Add(Proto_HuItems.LowJiuZhi);
+        items.Add(Proto_HuItems.JiuZhi);
       }
       // If pao-feng or jiu-zhi already holds, the layout is kept; only when neither holds is the
       // head changed to look for jiu-zhi.
@@ -1188,7 +1188,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
       var tempResult = _result.ToList();
       if (ChangeNormalHeadForJiuZhi())
       {
-        items.Add(Proto_HuItems.LowJiuZhi);
+        items.Add(Proto_HuItems.JiuZhi);
       }
       else
       {
@@ -1202,7 +1202,7 @@ namespace Mahjong.CS_Share.HuPaiHelpers
       _result = _normalResult;
       _huItems.AddRange(_normalHuItems);
       TryAddBai();
-      _huType = Proto_HuType.NormalHu;
+      _huType = Proto_HuType.Normal;
     }
 
     private void ConfirmLeftZhongHu()
@@ -1210,14 +1210,14 @@ namespace Mahjong.CS_Share.HuPaiHelpers
       _result = _leftZhongResult;
       _huItems.AddRange(_leftZhongHuItems);
       TryAddBai();
-      _huType = Proto_HuType.NormalHu;
+      _huType = Proto_HuType.Normal;
     }
 
     private bool TryAddBai()
     {
       if (_result.Last() == BAI_NUM)
       {
-        _huItems.Add(Proto_HuItems.NeedBaiHu);
+        _huItems.Add(Proto_HuItems.Bai3);
         return true;
       }
       return false;
@@ -1323,11 +1323,11 @@ namespace Mahjong.CS_Share.HuPaiHelpers
           case ZHONG_NUM:
             if (!_noUnNormaZhong && !_huItems.Contains(Proto_HuItems.QingYiSe))
             {
-              _huItems.Add(Proto_HuItems.NeedZhongHu);
+              _huItems.Add(Proto_HuItems.Zhong3);
             }
             break;
           case BAI_NUM:
-            _huItems.Add(Proto_HuItems.NeedBaiHu);
+            _huItems.Add(Proto_HuItems.Bai3);
             break;
         }
         // Any claimed set that is not a Pen counts as a Gang.

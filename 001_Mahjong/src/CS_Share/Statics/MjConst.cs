@@ -13,6 +13,11 @@ namespace Mahjong.CS_Share.Statics
 		public const int TotalCount = 136;
 
 		/// <summary>
+		/// 座位数
+		/// </summary>
+		public const int USER_COUNTS = 4;
+
+		/// <summary>
 		/// 各个花色牌数量
 		/// </summary>
 		public static int[] MjIndexLength = { 0, 9, 9, 9, 4, 3, 4, 4 };
@@ -59,7 +64,7 @@ namespace Mahjong.CS_Share.Statics
 		/// <summary>
 		/// 生成前一张真实编号
 		/// </summary>
-		public static int GenePreItemNum(int itemNum) {
+		public static int GenePreItemNum(this int itemNum) {
 			var mjTypeNum = itemNum / 10;
 			return (itemNum % 10 + MjIndexLength[mjTypeNum] - 2)
 			                    % MjIndexLength[mjTypeNum] + 1 + mjTypeNum * 10;

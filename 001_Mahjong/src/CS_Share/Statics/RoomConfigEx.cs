@@ -13,17 +13,17 @@ namespace Mahjong.CS_Share.Statics
 		static readonly uint[] AvaliablePenTimes = { 0, 1, 10 };
 
 		public static readonly List<Proto_HuItems> CanNotInCanHu = new List<Proto_HuItems>{
-			Proto_HuItems.ShouZhuaYi,Proto_HuItems.LianLiu };
+			Proto_HuItems.Hu,Proto_HuItems.Zhuang };
 
 		public static readonly List<Proto_HuItems> CanNotInDouble = new List<Proto_HuItems>{
-			Proto_HuItems.Que,Proto_HuItems.ShouZhuaYi,Proto_HuItems.LianLiu };
+			Proto_HuItems.Que,Proto_HuItems.Hu,Proto_HuItems.Zhuang };
 
 		public static string GetPenTimesStr(this Proto_RoomConfig rc)
 		{
 			return PenTimesStrDict[rc.PenTimes];
 		}
 
-		public static string GetPenTimesStr(uint penTimes)
+		public static string GetPenTimesStr(this uint penTimes)
 		{
 			return PenTimesStrDict[penTimes];
 		}
@@ -56,22 +56,22 @@ namespace Mahjong.CS_Share.Statics
 			DefaultConfig.HuGoals.Add(16, 1);
 			DefaultConfig.HuGoals.Add(17, 2);
 
-			DefaultConfig.DoubleGoalHuItems.Add(Proto_HuItems.QingYiSe);
-			DefaultConfig.DoubleGoalHuItems.Add(Proto_HuItems.ShiBanLai);
-			DefaultConfig.DoubleGoalHuItems.Add(Proto_HuItems.LangQiDui);
+			DefaultConfig.DoubleGoalHuItems.Add(Proto_HuItems.FengYiSe);
+			DefaultConfig.DoubleGoalHuItems.Add(Proto_HuItems.SiGeZuan);
+			DefaultConfig.DoubleGoalHuItems.Add(Proto_HuItems.HaoQi);
 			DefaultConfig.DoubleGoalHuItems.Add(Proto_HuItems.ShiSanLan);
 			
-			DefaultConfig.CanHuItems.Add(Proto_HuItems.AnGang);
-			DefaultConfig.CanHuItems.Add(Proto_HuItems.ChuBao);
-			DefaultConfig.CanHuItems.Add(Proto_HuItems.HunDiao);
-			DefaultConfig.CanHuItems.Add(Proto_HuItems.HaiDi);
-			DefaultConfig.CanHuItems.Add(Proto_HuItems.LangQiDui);
+			DefaultConfig.CanHuItems.Add(Proto_HuItems.MenQing);
+			DefaultConfig.CanHuItems.Add(Proto_HuItems.YingDu);
+			DefaultConfig.CanHuItems.Add(Proto_HuItems.PaoFen);
+			DefaultConfig.CanHuItems.Add(Proto_HuItems.Ghh);
+			DefaultConfig.CanHuItems.Add(Proto_HuItems.HaoQi);
 
-			DefaultConfig.CanHuItems.Add(Proto_HuItems.HaoHuaQiDui);
-			DefaultConfig.CanHuItems.Add(Proto_HuItems.YiSeDui);
+			DefaultConfig.CanHuItems.Add(Proto_HuItems.QiDui);
+			DefaultConfig.CanHuItems.Add(Proto_HuItems.HunYiSe);
 			DefaultConfig.CanHuItems.Add(Proto_HuItems.YiTiaoLong);
-			DefaultConfig.CanHuItems.Add(Proto_HuItems.YiSe);
 			DefaultConfig.CanHuItems.Add(Proto_HuItems.QingYiSe);
+			DefaultConfig.CanHuItems.Add(Proto_HuItems.FengYiSe);
 
 			DefaultConfig.CanHuItems.Add(Proto_HuItems.ShiSanLan);
 

@@ -2,13 +2,13 @@ using System.Collections;
 using System.Collections.Generic;
 using Google.Protobuf;
 using Mahjong.CS_Share;
+using Mahjong.CS_Share.Statics;
 using Mahjong.MonoBases;
 using Mahjong.Scenes;
 using Mahjong.StaticData;
 using Mahjong.StaticHelpers;
 using Mahjong.StaticHelpers.Extensions;
 using Mahjong.UI.StaticUI;
-using Mahjong.Users;
 using Proto.ProtoInterface;
 using Proto.ProtoTransfers;
 using Proto.ProtoTransfers.Interfaces;
@@ -71,7 +71,7 @@ namespace Mahjong.Managers.TcpManagers
         {
             var                           curRes             = (Proto_GangRes) tcpResBase;
             CurRoom.Instance.SelfRoomData.RoomData.NextTimerTick = curRes.NextTimer;
-            if (curRes.GangType == Proto_GangType.PenToGang)
+            if (curRes.GangType == Proto_GangType.GangOther)
             {
                 CurRoom.Instance.SelfRoomData.RoomData.PenTimes[curRes.UserIndex]++;
                 CurRoom.Instance.SelfRoomData.RoomData.CurPlayer.Clear();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Google.Protobuf.WellKnownTypes;
 using Mahjong.CS_Share.Statics;
 using Mahjong.Managers.TcpManagers;
-using Mahjong.Managers.UnityStateManagers;
 using Mahjong.Scenes;
 using Mahjong.StaticData;
 using Mahjong.StaticHelpers;

@@ -172,10 +172,10 @@ namespace Mahjong.Scenes.Game
                         }
                     }
                     break;
-                case Proto_GangType.AddGang:
+                case Proto_GangType.GangSelf:
                     gangItems.Add(tempUsing.GetChild(gangIndex));
                     break;
-                case Proto_GangType.MingGang:
+                case Proto_GangType.GangOther:
                     for (int i = 0; i < 3; i++)
                     {
                         gangItems.Add(tempUsing.GetChild(gangIndex + i));
@@ -189,7 +189,7 @@ namespace Mahjong.Scenes.Game
             // gangShowNum is positive.
             if (userShowIndex != 0)
             {
-                if (gangType == Proto_GangType.MingGang)
+                if (gangType == Proto_GangType.GangOther)
                 {
                     gangShowNum = MjHelper.LastPlayedItemShowNum;
                 }
@@ -202,7 +202,7 @@ namespace Mahjong.Scenes.Game
                     }
                 }
             }
-            if (gangType == Proto_GangType.MingGang)
+            if (gangType == Proto_GangType.GangOther)
             {
                 //抓到的点杠牌在已出牌中
                 var tempUsed = _usedTrsf.GetChild(MjHelper.LastPlayedUserShowIndex);
@@ -213,7 +213,7 @@ namespace Mahjong.Scenes.Game
             var tempStartX = 0f;
             // existPenIndex counts melds only. The caller's count excludes the tiles kept at the
             // front of the row, so that count is added to get the child index.
-            if (gangType == Proto_GangType.AddGang)
+            if (gangType == Proto_GangType.GangSelf)
             {
                 //添加原碰位置到tempStartX
                 var tempDistance = MjHelper.PenGanLength[PenGangType.MingGang] - MjHelper.PenGanLength[PenGangType.Pen];

@@ -259,13 +259,13 @@ namespace Mahjong.Scenes.Game {
             Proto_GangType gangType;
             int realNum;
             if (_clickUpIndex == UP_INDEX_NONE) {
-                gangType = Proto_GangType.LbMingGang;
+                gangType = Proto_GangType.GangOther;
                 realNum = MjHelper.LastPlayedItemShowNum.ToRealNum();
             } else {
                 realNum = MjHelper.GetItemRealNum(MjHelper.CurSelfUsing.GetChild(_clickUpIndex));
                 gangType = CurRoom.Instance.SelfUsing.CanAnGang(realNum.ToShowNum())
                     ? Proto_GangType.AnGang
-                    : Proto_GangType.BaGang;
+                    : Proto_GangType.GangSelf;
             }
 
             var firstIndex = MjHelper.GetFirstItemInSelfUsing(realNum).GetSiblingIndex();
@@ -283,10 +283,10 @@ namespace Mahjong.Scenes.Game {
                             case Proto_GangType.AnGang:
                                 pengInsertIndex -= 4;
                                 break;
-                            case Proto_GangType.BaGang:
+                            case Proto_GangType.GangSelf:
                                 pengInsertIndex -= 1;
                                 break;
-                            case Proto_GangType.LbMingGang:
+                            case Proto_GangType.GangOther:
                                 pengInsertIndex -= 3;
                                 break;
                         }
@@ -297,7 +297,7 @@ namespace Mahjong.Scenes.Game {
             var req = InterfaceGene.GeneGangReq(realNum, gangType, firstIndex, pengInsertIndex);
             Tcps.Instance.SendMsg(req);
 
-            if (gangType == Proto_GangType.LbMingGang) {
+            if (gangType == Proto_GangType.GangOther) {
                 ClearSpotLight();
             }
 

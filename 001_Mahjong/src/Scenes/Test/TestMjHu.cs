@@ -240,10 +240,10 @@ namespace Mahjong.Scenes.Test
             Proto_RoomConfig roomConfig = RoomConfigEx.DefaultConfig;
             RepeatedField<Proto_User> playerInfo = new RepeatedField<Proto_User>
             {
-                InterfaceEntityGene.GeneUser(1uL, "天", Proto_Gender.GenderNone),
-                InterfaceEntityGene.GeneUser(1uL, "下", Proto_Gender.GenderNone),
-                InterfaceEntityGene.GeneUser(1uL, "第", Proto_Gender.GenderNone),
-                InterfaceEntityGene.GeneUser(1uL, "一", Proto_Gender.GenderNone)
+                InterfaceEntityGene.GeneUser(1uL, "天", Proto_Gender.Boy),
+                InterfaceEntityGene.GeneUser(1uL, "下", Proto_Gender.Boy),
+                InterfaceEntityGene.GeneUser(1uL, "第", Proto_Gender.Boy),
+                InterfaceEntityGene.GeneUser(1uL, "一", Proto_Gender.Boy)
             };
             _huItems = checkedItems;
             _canHu = true;
@@ -403,7 +403,7 @@ namespace Mahjong.Scenes.Test
                 for (int i = siblingIndex; i < _paiRoot.childCount; i++)
                 {
                     Transform moving = _paiRoot.GetChild(i);
-                    MoveObj.Instance.MoveTo(moving, new Vector3(moving.localPosition.x - 7.41f, 0f, 0f));
+                    MoveObj.Instance.MoveTo(moving, new Vector3(moving.localPosition.x - 7.41f, 0f, 0f), SceneConst.Speed);
                 }
 
                 return;

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using Mahjong.MonoBases;
-using Mahjong.UI.Canvases;
 using UnityEngine;
 using UnityEngine.UI;
 using Extension = Mahjong.MonoBases.MonoExtension;

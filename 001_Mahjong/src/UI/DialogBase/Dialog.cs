@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Mahjong.StaticHelpers;
 using Mahjong.MonoBases;
-using Mahjong.UI.Canvases;
 using Mahjong.UI.StaticUI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,18 +12,6 @@ using Extension = Mahjong.MonoBases.MonoExtension;
 
 namespace Mahjong.UI.DialogBase
 {
-  public interface IDialogLoad
-  {
-    bool HasShown { get; set; }
-    bool Downloaded { get; }
-    bool HasInit { get; }
-    bool NoShowAnim { get; }
-    bool NoCloseAnim { get; }
-    bool NoFirstShowAnim { get; }
-    BaseDialog BaseDialog { get; }
-    void PrefabReady(Transform dialogsRoot);
-  }
-
   public class DialogLoad<T> : IDialogLoad where T : BaseDialog
   {
     public DialogResult<T> DialogResult { get; }

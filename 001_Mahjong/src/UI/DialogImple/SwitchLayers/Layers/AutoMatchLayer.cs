@@ -7,8 +7,6 @@ using Mahjong.CS_Share.Statics;
 using Google.Protobuf.Collections;
 using Mahjong.Managers.HttpManagers;
 using Mahjong.Managers.TcpManagers;
-using Mahjong.Models;
-using Mahjong.Mono.Global;
 using Mahjong.MonoBases;
 using Mahjong.StaticData;
 using Mahjong.StaticHelpers.Extensions;
@@ -932,7 +930,7 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
             {
                 trsf.Find("Matching").gameObject.SetActive(true);
             }
-            else if (CurUser.Instance.AllUserStates[userInfo.User.UserId] == Proto_UserState.Gaming)
+            else if (CurUser.Instance.AllUserStates[userInfo.User.UserId] == Proto_UserState.Fighting)
             {
                 trsf.Find("Gaming").gameObject.SetActive(true);
             }
@@ -1157,13 +1155,13 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
             if (_userScrollItem.ContainsKey(userId))
             {
                 Transform trsf = _userScrollItem[userId];
-                // Any state other than Gaming or Free shows as Offline.
-                SetGroupDetailsUserBG(trsf, userState == Proto_UserState.Gaming
-                    ? GroupUserStatus.Gaming
-                    : userState == Proto_UserState.Free
-                        ? GroupUserStatus.Free
-                        : GroupUserStatus.Offline);
-                trsf.Find("Gaming").gameObject.SetActive(userState == Proto_UserState.Gaming);
+                // Any state other than Fighting or Online shows as Outline.
+                SetGroupDetailsUserBG(trsf, userState == Proto_UserState.Fighting
+                    ? GroupUserStatus.Fighting
+                    : userState == Proto_UserState.Online
+                        ? GroupUserStatus.Online
+                        : GroupUserStatus.Outline);
+                trsf.Find("Gaming").gameObject.SetActive(userState == Proto_UserState.Fighting);
             }
             #endregion
         }

@@ -2,7 +2,6 @@ using System.Linq;
 using Mahjong.Entities;
 using Mahjong.Managers.HttpManagers;
 using Mahjong.UI.DialogBase;
-using MjProto;
 using Mahjong.StaticData;
 using UnityEngine;
 using UnityEngine.UI;

@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using Mahjong.CS_Share;
-using MjProto;
 
 namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
 {

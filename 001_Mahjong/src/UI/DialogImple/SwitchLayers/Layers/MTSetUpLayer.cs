@@ -132,10 +132,10 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
                     _curRoomConfig.CanHuItems.Add(line.HuItem);
                 }
             }
-            // The two mission items have no line of their own and take the coin item's goal and
+            // Zhong3 and Bai3 have no line of their own and take the Fa item's goal and
             // flags.
-            CopyHuItemConfig(Proto_HuItems.HuCoin, Proto_HuItems.HuKingBrightMissionBegin);
-            CopyHuItemConfig(Proto_HuItems.HuCoin, Proto_HuItems.HuKingBrightMissionSeat);
+            CopyHuItemConfig(Proto_HuItems.Fa, Proto_HuItems.Zhong3);
+            CopyHuItemConfig(Proto_HuItems.Fa, Proto_HuItems.Bai3);
             
             // Called after the copies so the appended items are ordered as well.
             RoomConfigEx.SortItems(_curRoomConfig);
