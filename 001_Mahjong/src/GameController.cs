@@ -107,6 +107,9 @@ namespace Mahjong
             // EnterGame has no scene of its own, so switching to it stops at the Loading scene.
             if (sceneName != SceneNames.EnterGame)
             {
+                // The Loading scene's canvas took the overlays again; move them off before it goes too.
+                foreach (var b in StaticUIs)
+                    if (!b.ShowOnLoading) b.SetParent(this.transform);
                 yield return SceneManager.LoadSceneAsync(sceneName.ToString());
             }
 

@@ -15,6 +15,7 @@ using Mahjong.CS_Share.Statics;
 using Newtonsoft.Json;
 using Proto.ProtoInterface;
 using Proto.ProtoTransfers;
+using Proto.ProtoTransfers.Interfaces;
 
 namespace MahjongServer
 {
@@ -82,6 +83,7 @@ namespace MahjongServer
         {
             IMessage res;
             var req = MsgToTransfer.ReadOneHttpMsg(context.Request.InputStream, context.Request.ContentLength64);
+            LogEx.Instance.LogNetMsg(req.GetType().Name);
             var resType = req.GetType().Assembly.GetType(req.GetType().FullName.Replace("Req", "Res"));
             try
             {
@@ -104,6 +106,7 @@ namespace MahjongServer
         /// </summary>
         public static void Dispatch(Session session, IMessage req)
         {
+            LogEx.Instance.LogNetMsg(req.GetType().Name, session.Account?.UserId);
             if (!(req is Proto_AuthReq) && session.Account == null)
                 return;
             try

@@ -106,6 +106,8 @@ namespace UnityEngine
         // Runs to the next yield: a nested IEnumerator is run inside, anything else is waited on.
         static void Run(Routine r)
         {
+            // Entries above this were pushed in this run.
+            var start = r.stack.Count;
             try
             {
                 while (r.stack.Count > 0)
@@ -116,7 +118,10 @@ namespace UnityEngine
                     if (!more)
                     {
                         r.stack.Pop();
-                        continue;
+                        // As in Unity, a nested one that ends as soon as it starts lets its parent go on next frame.
+                        if (r.stack.Count < start || r.stack.Count == 0) continue;
+                        r.wait = null;
+                        break;
                     }
                     if (top.Current is IEnumerator nested)
                     {
@@ -124,10 +129,11 @@ namespace UnityEngine
                         continue;
                     }
                     r.wait = top.Current;
-                    r.frame = Time.frameCount;
                     if (r.wait is WaitForSeconds w) r.until = Time.time + w.seconds;
-                    return;
+                    break;
                 }
+                r.frame = Time.frameCount;
+                if (r.stack.Count > 0) return;
             }
             catch (Exception e)
             {

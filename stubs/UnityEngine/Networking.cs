@@ -55,8 +55,11 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine.Analytics
 {
-    // Only named by a using directive.
-    public static class Analytics
+    // AudioHelper enumerates its values.
+    public enum Gender
     {
+        Male,
+        Female,
+        Unknown
     }
 }

@@ -118,6 +118,12 @@ namespace UnityPlayer
                         btns.Find(n + "/" + i + "/Text").GetComponent<Text>();
                     }
             };
+            // AutoMatchLayer: the panels under Other, which its Awake hides.
+            Host.Prefabs["Prefabs/UI/DialogImple/SwitchLayers/Layers/AutoMatchLayer"] = t =>
+            {
+                foreach (var panel in new[] { "SelectGroup", "GroupConstInfo", "JoinGroup", "Matching", "GroupDetails", "GiveMoneyPanel" })
+                    t.Find("Other/" + panel);
+            };
             // SignUpDialog: one gender toggle per Proto_Gender name, the first on.
             Host.Prefabs["Prefabs/UI/DialogImple/SignUpDialog"] = t =>
             {

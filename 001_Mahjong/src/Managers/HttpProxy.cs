@@ -52,7 +52,9 @@ namespace Mahjong.Managers
 
             MsgToTransfer.SendHttpMsgClient(authHttpReq, requestObj);
 
-            var result = MsgToTransfer.ReadOneHttpMsg(authHttpReq.GetResponse().GetResponseStream(), authHttpReq.GetResponse().ContentLength);
+            // The response is closed after the read, or its connection stays taken and later requests time out.
+            using var response = authHttpReq.GetResponse();
+            var result = MsgToTransfer.ReadOneHttpMsg(response.GetResponseStream(), response.ContentLength);
 
             return result;
         }

@@ -7,6 +7,7 @@ using Mahjong.StaticHelpers;
 using UnityEngine;
 using Proto.ProtoInterface;
 using Proto.ProtoTransfers.Interfaces;
+using UnityEngine.Analytics;
 using Debug = UnityEngine.Debug;
 
 namespace Mahjong.StaticHelpers
@@ -55,14 +56,14 @@ namespace Mahjong.StaticHelpers
             }
 
             // Every gender gets its dictionaries before the loading loops below index into them.
-            foreach (Proto_Gender value in Enum.GetValues(typeof(Proto_Gender)))
+            foreach (Proto_Gender value in Enum.GetValues(typeof(Gender)))
             {
                 _genderAudios[value] = new();
             }
 
             foreach (AudioTipsGenderEnum value in Enum.GetValues(typeof(AudioTipsGenderEnum)))
             {
-                foreach (Proto_Gender gender in Enum.GetValues(typeof(Proto_Gender)))
+                foreach (Proto_Gender gender in Enum.GetValues(typeof(Gender)))
                 {
                     _genderAudios[gender].TipsAudios[value] = Resources.Load<AudioClip>($"Audio/{gender}/MjEx/{value}");
                 }
@@ -70,7 +71,7 @@ namespace Mahjong.StaticHelpers
 
             foreach (AudioMjExGenderEnum value in Enum.GetValues(typeof(AudioMjExGenderEnum)))
             {
-                foreach (Proto_Gender gender in Enum.GetValues(typeof(Proto_Gender)))
+                foreach (Proto_Gender gender in Enum.GetValues(typeof(Gender)))
                 {
                     _genderAudios[gender].MjExAudios[value] = Resources.Load<AudioClip>($"Audio/{gender}/Act/{value}");
                 }
@@ -85,7 +86,7 @@ namespace Mahjong.StaticHelpers
                 for (var tileValue = 0; tileValue <= end; tileValue++)
                 {
                     var itemRealNum = tileType * 10 + tileValue;
-                    foreach (Proto_Gender gender in Enum.GetValues(typeof(Proto_Gender)))
+                    foreach (Proto_Gender gender in Enum.GetValues(typeof(Gender)))
                     {
                         _genderAudios[gender].MjAudios[itemRealNum] = Resources.Load<AudioClip>($"Audio/{gender}/Mj/{itemRealNum}");
                     }

@@ -76,9 +76,6 @@ namespace Mahjong.Managers.HttpManagers
 
             _sendingReqs.Add(reqMsg.GetType());
             HandleAnimSync(HandleSendMsg(reqMsg));
-            // This clears every entry right after the coroutine is started, not when the request
-            // ends. EndSend also removes the type when the response arrives.
-            _sendingReqs.Clear();
             return true;
         }
 
