@@ -53,6 +53,17 @@ namespace MahjongServer
         /// </summary>
         public static event Action<Account> WentOnline, WentOffline;
 
+        /// <summary>
+        /// Raised, with the lock held, when what Groups.StateOf says of a user may have changed:
+        /// online, offline, into or out of a room.
+        /// </summary>
+        public static event Action<Account> StateChanged;
+
+        public static void OnStateChanged(Account account)
+        {
+            StateChanged?.Invoke(account);
+        }
+
         public static Account ByName(string userName)
         {
             return All.Values.FirstOrDefault(a => a.RedisUser.UserName == userName);
@@ -117,7 +128,10 @@ namespace MahjongServer
             account.Session = session;
             session.SendThenSwitchKey(InterfaceGene.GeneAuthRes(rsa.Encrypt(key, RSAEncryptionPadding.Pkcs1), account.JoinedGameId), key);
             if (old == null)
+            {
                 WentOnline?.Invoke(account);
+                OnStateChanged(account);
+            }
         }
 
         static void Handle(Session session, Proto_PhoneRegistReq req)
@@ -139,6 +153,7 @@ namespace MahjongServer
                 return;
             account.Session = null;
             WentOffline?.Invoke(account);
+            OnStateChanged(account);
         }
     }
 }

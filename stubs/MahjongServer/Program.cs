@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Mahjong.CS_Share.Statics;
 using Proto.ProtoTransfers;
@@ -47,6 +48,10 @@ namespace MahjongServer
             MsgIdHelper.Instance.InitFromJson();
             InitDes.Instance.InitFromJson();
 
+            // Each part of the server that reacts to others (e.g. to Accounts' events) hooks in
+            // from a static Init of its own.
+            foreach (var type in typeof(Program).Assembly.GetTypes())
+                type.GetMethod("Init", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(null, null);
             Links.Start();
             Console.WriteLine($"MahjongServer on {Host}: http 18020, tcp 18021, voice 18022, test info 18031");
             Thread.Sleep(Timeout.Infinite);
