@@ -34,6 +34,24 @@ namespace Mahjong.Tests
             Proto_HuType.Normal, new[] { FengYiSe, MenQing, YingDu, JiuZhi, Que, Que, Que, Zhong3 })]
         [InlineData(new[] { 11, 11, 11, 12, 13, 14, 15, 15, 15, 16, 16, 16, 19, 19 }, new int[0], 44,
             Proto_HuType.Normal, new[] { MenQing, YingDu, JiuZhi, QingYiSe, Que, Que })]
+        // A concealed kong keeps MenQing; a repeated pair in seven pairs gives HaoQi.
+        [InlineData(new[] { 11, 12, 13, 14, 15, 16, 21, 22, 23, 25, 25 }, new[] { 1720 }, 44,
+            Proto_HuType.Normal, new[] { MenQing, YingDu, JiuZhi, Que, Gang })]
+        [InlineData(new[] { 11, 11, 11, 11, 13, 13, 15, 15, 17, 17, 21, 21, 25, 25 }, new int[0], 44,
+            Proto_HuType.QiDui, new[] { MenQing, YingDu, HaoQi, QiDui, JiuZhi, Que })]
+        // Three spare wilds beside a Bai triplet: the Bai3 is not lost.
+        [InlineData(new[] { 11, 11, 11, 14, 15, 16, 53, 53, 53, 44, 44, 44, 44, 21 }, new int[0], 44,
+            Proto_HuType.Normal, new[] { SiGeZuan, MenQing, PaoFen, JiuZhi, Que, Bai3 })]
+        // Dragons with zhong shown as the wild (24, 32, 17, 33): a zhong triplet gives Zhong3, but not
+        // in QingYiSe, a run ending in a zhong gives none, and a claimed set beside them is no fault.
+        [InlineData(new[] { 21, 22, 23, 51, 25, 26, 27, 28, 29, 51, 51, 51, 33, 33 }, new int[0], 24,
+            Proto_HuType.YiTiaoLong, new[] { MenQing, YingDu, YiTiaoLong, JiuZhi, Que, Zhong3 })]
+        [InlineData(new[] { 33, 34, 35, 36, 37, 38, 39, 39, 39, 51, 51, 51, 32, 31 }, new int[0], 32,
+            Proto_HuType.YiTiaoLong, new[] { MenQing, YiTiaoLong, JiuZhi, QingYiSe, Que, Que })]
+        [InlineData(new[] { 17, 51, 51, 15, 16, 12, 17, 16, 17, 15, 51, 17, 13, 14 }, new int[0], 17,
+            Proto_HuType.YiTiaoLong, new[] { SiGeZuan, MenQing, YiTiaoLong, JiuZhi, QingYiSe, Que, Que })]
+        [InlineData(new[] { 51, 51, 34, 33, 33, 51, 32, 36, 33, 35, 37 }, new[] { 3640 }, 33,
+            Proto_HuType.YiTiaoLong, new[] { YiTiaoLong, JiuZhi, QingYiSe, Que, Que })]
         public void WinningHandsAgree(int[] real, int[] melds, int rascal, Proto_HuType type, Proto_HuItems[] items)
         {
             var show = real.Select(r => r.ToShowNum(rascal)).ToList();

@@ -28,7 +28,8 @@ namespace UnityEngine
                 var file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
                 return file == null ? null : new TextAsset { name = name, text = File.ReadAllText(file) };
             }
-            if (type == typeof(AudioClip)) return AudioClip.Create(name, 22050, 1, 44100, false);
+            // Half a second of silence, named by its path so that the line a source writes tells which clip it is.
+            if (type == typeof(AudioClip)) return AudioClip.Create(path, 22050, 1, 44100, false);
             if (!typeof(Component).IsAssignableFrom(type))
             {
                 var o = (Object)Activator.CreateInstance(type, true);
@@ -89,6 +90,8 @@ namespace UnityEngine
             for (var i = 0; i < data.Length; i++) Data[(offsetSamples * channels + i) % Data.Length] = data[i];
             return true;
         }
+
+        internal float Loudest(float seconds) => Data.Take((int)(seconds * frequency) * channels).Select(Math.Abs).DefaultIfEmpty().Max();
 
         // The samples of a 16-bit PCM WAV file (its first channel), at this frequency.
         internal static float[] ReadWav(string path, int frequency)
@@ -154,8 +157,11 @@ namespace UnityEngine
             paused = false;
         }
 
+        // A clip that was playing or paused tells how far it got and its loudest sample up to there.
         public void Stop()
         {
+            var played = clip && end > 0 ? Math.Min(clip.length, clip.length - (paused ? left : end - Time.time)) : -1;
+            if (played >= 0) Console.WriteLine(FormattableString.Invariant($"sound {name}: {clip.name} stopped at {played:0.00} s, loudest {clip.Loudest(played):0.00}"));
             end = 0;
             paused = false;
         }

@@ -48,6 +48,9 @@ namespace UnityEngine
                     if (was) StopCoroutines(m);
                     else Enable(m);
                 }
+            // An audio source set to play on awake plays each time it is activated.
+            foreach (var (g, was) in before)
+                if (!was && g.activeInHierarchy) g.components.OfType<AudioSource>().Where(a => a.playOnAwake).ToList().ForEach(a => a.Play());
         }
 
         internal static void Enable(MonoBehaviour m)

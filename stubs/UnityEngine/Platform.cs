@@ -131,7 +131,7 @@ namespace UnityEngine
 
     public class TextEditor
     {
-        // The stand-in's clipboard.
+        // The stand-in's clipboard; a copy also writes a line, so a run shows what was copied.
         internal static string clipboard;
         string selected;
 
@@ -139,6 +139,6 @@ namespace UnityEngine
 
         public void SelectAll() => selected = text;
 
-        public void Copy() => clipboard = selected;
+        public void Copy() => Console.WriteLine("copy " + (clipboard = selected).Replace("\n", "\\n"));
     }
 }

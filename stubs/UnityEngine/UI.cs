@@ -115,7 +115,20 @@ namespace UnityEngine.UI
 
     public class Dropdown : Selectable
     {
+        int current;
+
         public UnityEvent<int> onValueChanged { get; private set; } = new UnityEvent<int>();
+
+        public int value
+        {
+            get => current;
+            set
+            {
+                if (current == value) return;
+                current = value;
+                onValueChanged.Invoke(value);
+            }
+        }
     }
 
     // Laid out as Unity's default scroll view: Viewport, and Content under it.

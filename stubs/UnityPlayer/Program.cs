@@ -93,6 +93,9 @@ namespace UnityPlayer
                 Host.Put("GameCanvas", T("Mahjong.Scenes.Game.GameCanvas"));
                 Host.Put("SelfCamera", typeof(Camera));
                 Host.Put("MjCamera", typeof(Camera));
+                // The hands' rows are named 1-4, the own first; seven slots for declared tiles.
+                foreach (var i in "1234") Host.Put("MjRoot/NUsing/" + i);
+                for (var i = 0; i < 7; i++) Host.Put("MjRoot/SignUp/Root/" + i);
                 Touchable(Host.Put("MjRoot", T("Mahjong.Scenes.Game.MjRoot"), T("Mahjong.Scenes.Game.Play"), typeof(Animator)), "Mahjong.Scenes.Game.Play");
                 Host.Put("PhoneHelper", T("Mahjong.StaticHelpers.PhoneHelper"));
                 Host.Put("PhoneHelper/PhoneRoot/Button", T("Mahjong.MonoBases.BtnEx"));
@@ -105,6 +108,9 @@ namespace UnityPlayer
                 Touchable(Host.Put("TestMjHu", T("Mahjong.Scenes.Test.TestMjHu")), "Mahjong.Scenes.Test.TestMjHu");
             };
             Host.AnimationEvents["SelfSort"] = "EventSelfSort";
+            // The meld holders: a slot for each of their tiles.
+            foreach (var meld in new[] { "AnGang 4", "MingGang 4", "Pen 3" }.Select(s => s.Split(' ')))
+                Host.Prefabs["Prefabs/MjPenGang/" + meld[0]] = t => t.GetChild(int.Parse(meld[1]) - 1);
 
             // MsgBox: Bg/Btns keeps child 0; group n holds n buttons, each with a label.
             Host.Prefabs["Prefabs/UI/StaticUI/MsgBox"] = t =>
@@ -123,6 +129,25 @@ namespace UnityPlayer
             {
                 foreach (var panel in new[] { "SelectGroup", "GroupConstInfo", "JoinGroup", "Matching", "GroupDetails", "GiveMoneyPanel" })
                     t.Find("Other/" + panel);
+                // The group settings: one toggle per coin type, round count and pen times.
+                foreach (var values in new[] { "CoinType Free Coin", "GroupPlayTimes 1 2 4", "GroupPenTimes 0 1 10" }.Select(s => s.Split(' ')))
+                    foreach (var value in values.Skip(1))
+                        t.Find("Other/GroupConstInfo/BG/" + values[0]).GetComponent<ToggleGroup>().transform.Find(value).GetComponent<Toggle>();
+                // The name's input field, and the button that closes the details.
+                t.Find("Other/GroupConstInfo/BG/GroupName/0").GetComponent<InputField>();
+                t.Find("Other/GroupDetails/Cancels/0").GetComponent<Button>();
+            };
+            // CreateRoomLayer: three toggles in each group (1/2/4 rounds, 0/1/10 pens).
+            Host.Prefabs["Prefabs/UI/DialogImple/SwitchLayers/Layers/CreateRoomLayer"] = t =>
+            {
+                foreach (var group in new[] { "Left/PlayTimes", "Right/PenTimes" })
+                    for (var i = 0; i < 3; i++) t.Find(group).GetComponent<ToggleGroup>().transform.GetChild(i).GetComponent<Toggle>();
+            };
+            // JoinRoomLayer: six digit slots, and buttons named by digit, delete and clear.
+            Host.Prefabs["Prefabs/UI/DialogImple/SwitchLayers/Layers/JoinRoomLayer"] = t =>
+            {
+                for (var i = 0; i < 6; i++) t.Find("Top/RoomIds").GetChild(i).GetComponent<Text>();
+                foreach (var name in "1 2 3 4 5 6 7 8 9 0 delete clear".Split(' ')) t.Find("Top/Btns/" + name).GetComponent<Button>();
             };
             // SignUpDialog: one gender toggle per Proto_Gender name, the first on.
             Host.Prefabs["Prefabs/UI/DialogImple/SignUpDialog"] = t =>
@@ -226,14 +251,18 @@ namespace UnityPlayer
             }
         }
 
-        // "type PATH TEXT": PATH is the longest start of the line that names an object.
+        // "type PATH TEXT": PATH is the longest start of the line that names an object; a Scrollbar or a Dropdown takes a number.
         static void TypeText(string arg)
         {
             for (var cut = arg.Length; cut > 0; cut = arg.LastIndexOf(' ', cut - 1))
             {
                 if (!Find(arg.Substring(0, cut))) continue;
                 var t = Usable(arg.Substring(0, cut));
-                if (Has(t, typeof(InputField)) is InputField input)
+                if (t && Host.Has(t.gameObject, typeof(Scrollbar)) is Scrollbar bar)
+                    bar.value = float.Parse(arg.Substring(cut + 1), CultureInfo.InvariantCulture);
+                else if (t && Host.Has(t.gameObject, typeof(Dropdown)) is Dropdown dropdown)
+                    dropdown.value = int.Parse(arg.Substring(cut + 1));
+                else if (Has(t, typeof(InputField)) is InputField input)
                 {
                     if (input.interactable) input.text = cut < arg.Length ? arg.Substring(cut + 1) : "";
                     else Console.WriteLine("not interactable: " + arg.Substring(0, cut));
@@ -269,7 +298,7 @@ namespace UnityPlayer
             return t;
         }
 
-        // The active objects as an indented tree, with texts, inputs, toggles and buttons.
+        // The active objects as an indented tree, with texts, inputs, image colours other than white, toggles and buttons.
         static void Show(string path)
         {
             if (path == "")
@@ -292,7 +321,10 @@ namespace UnityPlayer
             var text = Host.Has(go, typeof(Text)) as Text;
             if (text || input) line.Append(" \"" + (text?.text ?? "").Replace("\n", "\\n") + "\"");
             if (input) line.Append(" [input]");
+            if (Host.Has(go, typeof(Image)) is Image image && !image.color.Equals(Color.white)) line.Append(FormattableString.Invariant($" [color {image.color.r} {image.color.g} {image.color.b} {image.color.a}]"));
             if (Host.Has(go, typeof(Toggle)) is Toggle toggle) line.Append(toggle.isOn ? " [x]" : " [ ]");
+            if (Host.Has(go, typeof(Scrollbar)) is Scrollbar bar) line.Append(" [" + bar.value.ToString("0.##", CultureInfo.InvariantCulture) + "]");
+            if (Host.Has(go, typeof(Dropdown)) is Dropdown dropdown) line.Append(" [" + dropdown.value + "]");
             if (Host.Has(go, typeof(Button)) is Button button) line.Append(button.interactable ? " [button]" : " [button off]");
             Console.WriteLine(line);
             foreach (var child in Children(t)) Print(child, Segment(child), depth + 1);

@@ -155,7 +155,8 @@ namespace Mahjong.Tests.Jobs
             Do("click " + Login + "/SignUpBtn");
             WaitFor(SignUpDialog, "SignUpBtn");
             Do($"type {SignUpDialog}/UserName {name}", $"type {SignUpDialog}/Password {password}", $"click {SignUpDialog}/SignUpBtn");
-            WaitFor("EnterGameCanvas", "注册成功");
+            // The success alert is short-lived; the login fields it fills are not.
+            WaitFor(Login, $"UserName \"{name}\"", $"Password \"{password}\"");
         }
 
         public void LogIn(string name, string password)

@@ -6,8 +6,8 @@ using UnityEngine;
 namespace Mahjong.Implements
 {
     /// <summary>
-    /// A read-only file source: reads come from Unity Resources under CS_SharedFiles, and writes
-    /// and paths are not supported.
+    /// A read-only file source: reads come from Unity Resources under CS_SharedFiles, files of
+    /// the app's own go under its data path, and writes and the app path are not supported.
     /// </summary>
     public class FileReaderImple : IFileReader
     {
@@ -38,7 +38,7 @@ namespace Mahjong.Implements
             throw new NotSupportedException();
         }
 
-        public string FilePath => throw new NotSupportedException();
+        public string FilePath => Application.persistentDataPath;
 
         public string AppPath => throw new NotSupportedException();
     }

@@ -231,7 +231,9 @@ namespace Mahjong.Managers
 
             ThreadPoolEx.StartAction(() =>
             {
-                result.Msg = SendTestInfo(testInfo);
+                // A server that cannot be reached counts as a failed upload.
+                try { result.Msg = SendTestInfo(testInfo); }
+                catch (Exception) { result.Msg = false; }
                 result.Handing = false;
             });
 

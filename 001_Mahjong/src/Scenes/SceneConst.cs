@@ -25,7 +25,7 @@ namespace Mahjong.Scenes
                     _speed = SpeedMax;
                 if (_speed < SpeedMin)
                     _speed = SpeedMin;
-                PlayerPrefs.SetFloat("PlaySpeed", value);
+                PlayerPrefs.SetFloat("PlaySpeed", _speed);
             }
         }
 
@@ -35,7 +35,7 @@ namespace Mahjong.Scenes
 
         public const float PhoneVolumeMax = 2f;
         public const float PhoneVolumeMin = 1f;
-        private static float _phoneVolume = 8f;
+        private static float _phoneVolume = PhoneVolumeMin;
 
         /// <summary>
         /// Volume is clamped to 1..2, so 3 becomes 2 and 0.5 becomes 1. The clamped value is pushed
@@ -52,7 +52,7 @@ namespace Mahjong.Scenes
                 if (_phoneVolume < 1f)
                     _phoneVolume = 1f;
                 AudioDataHelper.Volume = _phoneVolume;
-                PlayerPrefs.SetFloat("PhoneVolume", value);
+                PlayerPrefs.SetFloat("PhoneVolume", _phoneVolume);
             }
         }
 

@@ -240,7 +240,9 @@ namespace Mahjong.StaticHelpers
                     _phoneReadPos = position;
                 }
             }
-            if (OtherSpeaking)
+            // The clip is fed until it is released, so audio that arrives after the speaker let go
+            // is played now, not at the start of the next speaker.
+            if (_otherClip != null)
             {
                 if (_otherAudio.isPlaying)
                 {
@@ -266,9 +268,9 @@ namespace Mahjong.StaticHelpers
                     }
                 }
             }
-            else if (_otherClip != null)
+            if (!OtherSpeaking && _otherClip != null)
             {
-                if (_otherPlayEndTime - _otherPlayStartTime - _otherPlayEndTime < 0.05f 
+                if (_otherPlayEndTime - _otherPlayStartTime - _otherPlayedTime < 0.05f 
                     || Time.time - _otherPlayEndTime > 0.5f)
                 {
                     _otherAudio.Stop();

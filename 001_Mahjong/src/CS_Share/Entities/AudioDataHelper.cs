@@ -78,7 +78,7 @@ namespace Mahjong.CS_Share.Entities
             var parts = new float[length / 2];
             for (int i = 0; i < parts.Length; i++)
             {
-                parts[i] = scale * Convert(data, (start + i * 2) % data.Length);
+                parts[i] = Math.Max(-1f, Math.Min(1f, scale * Convert(data, (start + i * 2) % data.Length)));
             }
             return parts;
         }

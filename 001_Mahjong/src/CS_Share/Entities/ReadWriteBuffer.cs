@@ -98,7 +98,7 @@ namespace Mahjong.CS_Share.Entities
             var lastPos = writeLocal - writeLocal%2;
             if (lastPos == ReadPos)
                 return null;
-            // Samples are amplified by 3; the results are not clamped.
+            // Samples are amplified by 3 and clamped to [-1, 1].
             var parts = AudioDataHelper.Convert(Buffer, ReadPos, lastPos, 3f);
             ReadPos = lastPos;
             return parts;

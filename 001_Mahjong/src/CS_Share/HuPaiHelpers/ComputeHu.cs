@@ -666,6 +666,17 @@ namespace Mahjong.CS_Share.HuPaiHelpers
         _huItems.Add(Proto_HuItems.PaoFen);
       }
       TryAddDragonSpecialFa();
+      // A zhong set shown as the wildcard gives Zhong3 above. In a QingYiSe hand those zhong count
+      // as the wildcard's suit and give none, as a claimed zhong set gives none; otherwise the set
+      // is written as ZHONG_NUM, as AddResult3Zhong writes it, so that CheckHu finds it too.
+      if (_huItems.Contains(Proto_HuItems.QingYiSe))
+      {
+        _huItems.Remove(Proto_HuItems.Zhong3);
+      }
+      else if (_huItems.Contains(Proto_HuItems.Zhong3))
+      {
+        _result = _result.Select((s, i) => i > 10 && s == _rascal ? ZHONG_NUM : s).ToList();
+      }
     }
 
     private bool CheckDragonPaoFen()
@@ -697,11 +708,12 @@ namespace Mahjong.CS_Share.HuPaiHelpers
         _huItems.Add(Proto_HuItems.Zhong3);
         return;
       }
-      if (_changedZhongCount < 3)
+      // With a claimed set there is no last set (_result holds 11) to hold a zhong set.
+      if (_changedZhongCount < 3 || _result.Count < 14)
       {
         return;
       }
-      if (_result.Last() == _rascal)
+      if (_result.Skip(11).All(s => s == _rascal))
       {
         _huItems.Add(Proto_HuItems.Zhong3);
         return;
@@ -1287,12 +1299,13 @@ namespace Mahjong.CS_Share.HuPaiHelpers
           return false;
         }
       }
-      // Exactly three spare wildcards form one more set. Other leftovers are left out of _result.
+      // Exactly three spare wildcards form one more set, put first so that an honour set stays
+      // last for TryAddBai. Other leftovers are left out of _result.
       if (rascalCount == 3)
       {
         for (int i = 0; i < 3; i++)
         {
-          _result.Add(RASCAL);
+          _result.Insert(0, RASCAL);
         }
       }
       return true;

@@ -143,6 +143,7 @@ namespace Mahjong.Managers.TcpManagers
             MjHelper.LastPlayedUserShowIndex = curRes.UserIndex.ConvertUserToShow();
             MjHelper.LastPlayedItemShowNum = curRes.ItemNum.ToShowNum();
             CurRoom.Instance.AllUsings[curRes.UserIndex].PlayItem(curRes.ItemNum);
+            CurRoom.Instance.SelfRoomData.RoomData.Used[curRes.UserIndex].Sint32.Add(curRes.ItemNum);
              yield return TcpActions.Instance.OnPlayOne(MjHelper.LastPlayedUserShowIndex,curRes.ItemIndex,curRes.InsertIndex,
                 MjHelper.LastPlayedItemShowNum);
             if (curRes.UserIndex == CurRoom.Instance.SelfRoomData.SelfIndex) TcpActions.Instance.OnEnableTouch();

@@ -108,8 +108,9 @@ namespace Mahjong.Scenes.Test
             GetDataByCheckType(checkType, out string filePath, out HashSet<string> hashSet);
             int count = 0;
 
-            // FileMode.Open throws if the file does not exist yet.
-            using (FileStream fileStream = File.Open(filePath, FileMode.Open))
+            // The folder and the file are made on first use.
+            Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+            using (FileStream fileStream = File.Open(filePath, FileMode.OpenOrCreate))
             {
                 using (StreamReader sr = new StreamReader(fileStream))
                 {
@@ -184,8 +185,8 @@ namespace Mahjong.Scenes.Test
             trsf.Find("Index").GetComponent<Text>().text = index.ToString();
             trsf.Find("ItemBg/Win").GetComponent<Text>().text = data;
 
-            // Rows can be reused by the scroll list, so the previous click handler is removed
-            // before adding a new one.
+            // Rows can be reused by the scroll list, so the previous click handlers are removed
+            // before adding new ones.
             trsf.Find("ItemBg").GetComponent<Button>().onClick.RemoveAllListeners();
             trsf.Find("ItemBg").GetComponent<Button>().onClick.AddListener(() =>
             {
@@ -193,6 +194,8 @@ namespace Mahjong.Scenes.Test
                 Proto_TestInfo proto_TestInfo =
                     JsonConvert.DeserializeObject<Proto_TestInfo>(data);
 
+                // The case's wild tile comes first: melds equal to the wild tile are refused.
+                _testMjHu.ChooseItem(proto_TestInfo.Rascal, ChooseMjType.Rascal);
                 foreach (int i in proto_TestInfo.RealNormals)
                 {
                     _testMjHu.ChooseItem(i, ChooseMjType.Pai);
@@ -206,10 +209,10 @@ namespace Mahjong.Scenes.Test
                     _testMjHu.ChooseItem(protoUnNormal.GetPenGangNum(), type);
                 }
 
-                _testMjHu.ChooseItem(proto_TestInfo.Rascal, ChooseMjType.Rascal);
                 _testInfoPanel.gameObject.SetActive(false);
             });
 
+            trsf.Find("Pass").GetComponent<Button>().onClick.RemoveAllListeners();
             trsf.Find("Pass").GetComponent<Button>().onClick.AddListener(() =>
             {
                 _wrongList.Remove(data);
@@ -221,6 +224,7 @@ namespace Mahjong.Scenes.Test
                 RefreshErr();
             });
 
+            trsf.Find("Delete").GetComponent<Button>().onClick.RemoveAllListeners();
             trsf.Find("Delete").GetComponent<Button>().onClick.AddListener(() => { StartCoroutine(HandleDeleteItem(data)); });
         }
 
@@ -247,22 +251,27 @@ namespace Mahjong.Scenes.Test
             List<string> tmpErr = new List<string>();
             int succeedCount = 0;
             // The checks run on a pool thread so the waiting screen keeps drawing. The coroutine
-            // resumes once Handing is cleared.
+            // resumes once Handing is cleared, also when a check throws.
             ThreadPoolEx.StartAction(() =>
             {
-                foreach (string item in _rightList)
+                try
                 {
-                    if (CheckTestInfo(item))
+                    foreach (string item in _rightList)
                     {
-                        succeedCount++;
-                    }
-                    else
-                    {
-                        tmpErr.Add(item);
+                        if (CheckTestInfo(item))
+                        {
+                            succeedCount++;
+                        }
+                        else
+                        {
+                            tmpErr.Add(item);
+                        }
                     }
                 }
-
-                waitForFinished.Handing = false;
+                finally
+                {
+                    waitForFinished.Handing = false;
+                }
             });
             yield return waitForFinished;
             Waiting.Instance.Hide();

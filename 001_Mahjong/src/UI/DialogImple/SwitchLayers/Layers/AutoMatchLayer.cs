@@ -229,6 +229,8 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
             {
                 Dialog.Instance.Show<RankHistoryLayer>();
             });
+            TopTrsf.Find("CreateRoomBtn").SetBtnClick(() => Dialog.Instance.Show<CreateRoomLayer>());
+            TopTrsf.Find("JoinRoomBtn").SetBtnClick(() => Dialog.Instance.Show<JoinRoomLayer>());
         }
 
         #endregion
@@ -497,20 +499,19 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
             trsf.Find("PenTimes").GetLastChild().SetText(groupInfo.ConstInfo.RoomConfig.PenTimes.GetPenTimesStr());
             trsf.Find("PlayTimes").GetLastChild().SetText(groupInfo.ConstInfo.RoomConfig.PlayTimes);
 
+
+            trsf.Find("Check").GetComponent<Toggle>().SetValueChanged(isOn =>
+            {
+                // Written inverted to match the read below: unchecked stores 1, checked stores 0.
+                PlayerPrefs.SetInt(CurUser.Instance.RedisUser.UserId +
+                                   ConstLocalKey.MatchGroupIdPre + groupId, isOn ? 0 : 1);
+            });
             // A stored 0 means checked, so a group with no saved preference starts selected. The
             // key joins user id, prefix and group id, keeping choices separate per user and per
             // group.
             trsf.Find("Check").GetComponent<Toggle>().isOn =
                 PlayerPrefs.GetInt(CurUser.Instance.RedisUser.UserId +
                                    ConstLocalKey.MatchGroupIdPre + groupId) == 0;
-
-
-            trsf.Find("Check").GetComponent<Toggle>().SetValueChanged(isOn =>
-            {
-                // Written inverted to match the read above: unchecked stores 1, checked stores 0.
-                PlayerPrefs.SetInt(CurUser.Instance.RedisUser.UserId +
-                                   ConstLocalKey.MatchGroupIdPre + groupId, isOn ? 0 : 1);
-            });
         }
 
         #endregion
@@ -551,7 +552,7 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
                 curGroupInfo = null;
                 _setGroupConstInfo = new Proto_GroupConstInfo
                 {
-                    RoomConfig = RoomConfigEx.DefaultConfig
+                    RoomConfig = RoomConfigEx.DefaultConfig.Clone()
                 };
                 _groupConstInfoRoot.Find("BG/ExitGroupBtn").gameObject.SetActive(false);
             }
@@ -1090,8 +1091,8 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
             {
                 Transform trsf = _userScrollItem[userId];
                 Proto_UserInfoEx userInfoEx = CurUser.Instance.AllUserInfoEx[userId];
-                trsf.Find("PlayTimes").SetText(userInfoEx.PlayTimes);
-                trsf.Find("CostTime").SetText(userInfoEx.CostTime.TrimTo2());
+                trsf.Find("PlayTimes").GetLastChild().SetText(userInfoEx.PlayTimes);
+                trsf.Find("CostTime").GetLastChild().SetText(userInfoEx.CostTime.TrimTo2());
             }
         }
 

@@ -61,7 +61,7 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
             // this key.
             _mtAlert.SetActive(PlayerPrefs.GetInt(ConstLocalKey.MTAlert) != 1);
             // Works on a clone so edits are discarded if the layer closes without confirming.
-            SetConfigs(CurUser.Instance.RoomConfig.Clone());
+            if (!isBack) SetConfigs(CurUser.Instance.RoomConfig.Clone());
             base.Show(noAnim, isBack);
         }
 
@@ -81,7 +81,7 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
         private void OnMTSetUpBtnClicked()
         {
             _mtAlert.SetActive(false);
-            Dialog.Instance.Show<MTSetUpLayer>().DialogReady = mtSetUp => mtSetUp.SetRoomConfig(CurUser.Instance.RoomConfig, rc =>
+            Dialog.Instance.Show<MTSetUpLayer>().DialogReady = mtSetUp => mtSetUp.SetRoomConfig(_curRoomConfig, rc =>
             {
                 PlayerPrefs.SetInt(ConstLocalKey.MTAlert, 1);
                 if (!CurUser.Instance.RoomConfig.Equals(rc))
@@ -89,7 +89,6 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
                     // Keeps the MT edits in the working config so a later confirm compares and
                     // saves them too.
                     _curRoomConfig = rc;
-                    Https.Instance.SendMsg(InterfaceGene.GeneSaveRoomConfigReq(_curRoomConfig));
                 }
             });
         }

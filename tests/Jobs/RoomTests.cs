@@ -1,0 +1,173 @@
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using Google.Protobuf;
+using Proto.ProtoInterface;
+using Proto.ProtoTransfers;
+using Xunit;
+using static Mahjong.Tests.Jobs.Client;
+
+namespace Mahjong.Tests.Jobs
+{
+    /// <summary>
+    /// Create a room, join it by number, drop and come back, leave, and dismiss it by vote.
+    /// </summary>
+    public class RoomTests
+    {
+        const string Layers = "MainViewCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SwitchLayers.Layers.";
+        const string CreateRoom = Layers + "CreateRoomLayer.prefab";
+        const string JoinRoom = Layers + "JoinRoomLayer.prefab";
+        const string MTSetUp = Layers + "MTSetUpLayer.prefab";
+        const string InRoom = "GameCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SwitchLayers.Layers.";
+
+        static Client LoggedIn(Server server, string name)
+        {
+            var client = new Client(server);
+            client.SignUp(name, "pw1");
+            client.LogIn(name, "pw1");
+            return client;
+        }
+
+        static void OpenCreateRoom(Client client)
+        {
+            client.Do($"click {Lobby}/Top/CreateRoomBtn");
+            client.WaitFor(CreateRoom, "Confirm");
+        }
+
+        /// <summary>
+        /// Creates a room with the config as it stands; returns the room number.
+        /// </summary>
+        static string Create(Client client)
+        {
+            client.Do($"click {CreateRoom}/Bottom/Confirm");
+            return Regex.Match(client.WaitFor("GameCanvas/RoomID/ID", "ID \""), "\"(\\d{6})\"").Groups[1].Value;
+        }
+
+        static void Join(Client client, string number)
+        {
+            client.Do($"click {Lobby}/Top/JoinRoomBtn");
+            client.WaitFor(JoinRoom, "clear");
+            client.Do($"click {JoinRoom}/Top/Btns/clear");
+            client.Do(number.Select(d => $"click {JoinRoom}/Top/Btns/{d}").ToArray());
+        }
+
+        /// <summary>
+        /// Leaves or dismisses: ExitBtn, then yes.
+        /// </summary>
+        static void Exit(Client client)
+        {
+            client.Do("click GameCanvas/ExitBtn");
+            client.WaitFor("GameCanvas/MsgBox(Clone)", "确定要退出房间");
+            client.Do("click GameCanvas/MsgBox(Clone)/Bg/Btns/2/0");
+        }
+
+        static IMessage Post(Server server, IMessage req)
+        {
+            global::Tests.TestFileReader.Init();
+            var http = (HttpWebRequest) WebRequest.Create($"http://{server.Host}:18020/");
+            http.Method = "POST";
+            MsgToTransfer.SendHttpMsgClient(http, req);
+            using var res = http.GetResponse();
+            return MsgToTransfer.ReadOneHttpMsg(res.GetResponseStream(), res.ContentLength);
+        }
+
+        [Fact]
+        public void CreateRoomWithConfigShowsItAndInvalidConfigIsRefused()
+        {
+            using var server = new Server();
+            using (var ann = LoggedIn(server, "ann"))
+            {
+                // One round, pens at will, and the first MingTang goal 30 (Create Room stays open after it).
+                OpenCreateRoom(ann);
+                ann.Do($"click {CreateRoom}/Left/PlayTimes/0", $"click {CreateRoom}/Right/PenTimes/2", $"click {CreateRoom}/Right/MTSetUp");
+                ann.WaitFor(MTSetUp, "Confirm");
+                ann.Do($"type {MTSetUp}/Left/Bg/1/Goal 30", $"click {MTSetUp}/Bottom/Confirm");
+                ann.WaitFor(CreateRoom + "/Left/PlayTimes", "0 [x]");
+                ann.Do($"click {CreateRoom}/Right/MTSetUp");
+                ann.WaitFor(MTSetUp + "/Left/Bg/1", "Goal \"30\"");
+                ann.Do($"click {MTSetUp}/Bottom/Confirm");
+                ann.WaitFor(CreateRoom + "/Left/PlayTimes", "0 [x]");
+                Assert.Matches("^\\d{6}$", Create(ann));
+                ann.WaitFor("GameCanvas", "PenTimes \"随便碰\"", "RoomTimes \"1/1圈");
+
+                // The room's rules, read-only, and the scores so far.
+                ann.Do("click GameCanvas/Setting");
+                ann.WaitFor(InRoom + "MTSetUpLayer.prefab/Left/Bg/1", "Goal \"30\"");
+                ann.Do($"type {InRoom}MTSetUpLayer.prefab/Left/Bg/1/Goal 5", "click GameCanvas/Dialog(Clone)/Bg", "click GameCanvas/Rank");
+                ann.WaitFor(InRoom + "RankLayer.prefab/Top/BG/Users", "Name \"ann\"", "Total \"0\"");
+                Assert.Contains("not interactable", ann.Output);
+            }
+
+            // The next login brings the saved config back; an invalid one is not saved.
+            var login = (Proto_LoginRes) Post(server, new Proto_LoginReq {UserName = "ann", Password = "pw1"});
+            Assert.Equal(1u, login.RoomConfig.PlayTimes);
+            Assert.Equal(30u, login.RoomConfig.HuGoals[0]);
+            var invalid = login.RoomConfig.Clone();
+            invalid.PlayTimes = 3;
+            var saved = (Proto_SaveRoomConfigRes) Post(server, new Proto_SaveRoomConfigReq
+            {
+                RoomConfig = invalid,
+                MsgReqInfo = new Proto_MsgReqInfo {UserId = login.RedisUser.UserId, Token = login.RedisUser.Token}
+            });
+            Assert.Equal("房间设置不合法", saved.MsgResInfo.Error);
+        }
+
+        [Fact]
+        public void JoinByNumberDropComeBackAndLeave()
+        {
+            using var server = new Server();
+            using var ann = LoggedIn(server, "ann");
+            OpenCreateRoom(ann);
+            var number = Create(ann);
+            string data;
+            using (var bob = LoggedIn(server, "bob"))
+            {
+                data = bob.Data;
+                Join(bob, number == "100000" ? "100001" : "100000");
+                bob.WaitFor("MainViewCanvas/MsgBox(Clone)", "房间不存在");
+                bob.Do("click MainViewCanvas/MsgBox(Clone)/Bg/Btns/1/0");
+                Join(bob, number);
+                bob.WaitFor("GameCanvas/Users", "Name \"bob\"", "Name \"ann\"");
+                ann.WaitFor("GameCanvas/Users/1", "Name \"bob\"");
+            }
+
+            // Bob's link drops: his seat greys; he logs in again and is back in the room.
+            ann.WaitFor("GameCanvas/Users/1", "[color 0.5 0.5 0.5 1]");
+            using var again = new Client(server, data);
+            again.WaitFor(Login, "LoginBtn");
+            again.Do($"type {Login}/UserName bob", $"type {Login}/Password pw1", $"click {Login}/LoginBtn");
+            again.WaitFor("GameCanvas/RoomID/ID", number);
+            server.WaitUntil(() => !ann.Show("GameCanvas/Users/1").Contains("color"), "ann seeing bob back");
+
+            Exit(again);
+            again.WaitFor(Lobby + "/Left/Items/UserName", "bob");
+            ann.WaitFor("GameCanvas/Users/1", "[color 0 0 0 0]", "Name \"\"");
+        }
+
+        [Fact]
+        public void DismissNeedsEveryonesConsent()
+        {
+            using var server = new Server();
+            using var ann = LoggedIn(server, "ann");
+            using var bob = LoggedIn(server, "bob");
+            OpenCreateRoom(ann);
+            Join(bob, Create(ann));
+            ann.WaitFor("GameCanvas/Users/1", "Name \"bob\"");
+
+            Exit(ann);
+            bob.WaitFor("GameCanvas/MsgBox(Clone)", "ann提议解散房间");
+            bob.Do("click GameCanvas/MsgBox(Clone)/Bg/Btns/2/1");
+            ann.WaitFor("GameCanvas/AlertText(Clone)", "bob  不同意解散房间");
+
+            Exit(ann);
+            bob.WaitFor("GameCanvas/MsgBox(Clone)", "ann提议解散房间");
+            bob.Do("click GameCanvas/MsgBox(Clone)/Bg/Btns/2/0");
+            foreach (var client in new[] {ann, bob})
+            {
+                client.WaitFor("GameCanvas/MsgBox(Clone)", "房间已解散");
+                client.Do("click GameCanvas/MsgBox(Clone)/Bg/Btns/1/0");
+                client.WaitFor(Lobby + "/Left/Items/UserName", client == ann ? "ann" : "bob");
+            }
+        }
+    }
+}
