@@ -77,26 +77,10 @@ namespace MahjongServer
             room.TurnStart = DateTime.Now;
         }
 
-        /// <summary>
-        /// A move out of turn is refused with an alert; true when it was.
-        /// </summary>
-        static bool NotTurn(Session session, Room room, bool isTurn)
+        static void CheckTurn(Room room, bool isTurn)
         {
-            if (room.RoomData.IsStart && !room.RoomData.HuPause && isTurn)
-                return false;
-            session.Send(InterfaceGene.GeneTcpAlertTextRes(Proto_ErrorIds.NoError, "还没轮到你"));
-            return true;
-        }
-
-        /// <summary>
-        /// With the wall used up there is no replacement: a gang or a fa is refused with a message box.
-        /// </summary>
-        static bool WallUsedUp(Session session, Room room)
-        {
-            if (room.RoomData.CurCount > 0)
-                return false;
-            session.Send(InterfaceGene.GeneTcpMsgBoxRes("牌已摸完", "没有牌可补了"));
-            return true;
+            if (!room.RoomData.IsStart || room.RoomData.HuPause || !isTurn)
+                throw new ServerError("还没轮到你");
         }
 
         static bool IsTurn(Room room, int seat) => room.RoomData.CurPlayer.Count == 1 && room.RoomData.CurPlayer[0] == seat;
@@ -126,14 +110,17 @@ namespace MahjongServer
         static void Handle(Session session, Proto_ReadyToStartReq req)
         {
             var room = Rooms.Of(session.Account);
-            // The hu dialog of the last hand sends this after the room is gone.
+            // The hu dialog of the last hand sends this after the game is over and the room gone.
             if (room == null)
+            {
+                session.Send(InterfaceGene.GeneTcpAlertTextRes(Proto_ErrorIds.NoError, "本局游戏已结束"));
                 return;
+            }
             var roomData = room.RoomData;
             if (roomData.IsStart && !roomData.HuPause)
                 throw new ServerError("游戏已经开始");
             Ready(room, SeatOf(room, session));
-            if (room.Seats.Any(a => a != null && !(a is StandIn) && !roomData.ReadyPlayer[Array.IndexOf(room.Seats, a)]))
+            if (room.Seats.Where((a, seat) => a != null && !(a is StandIn) && !roomData.ReadyPlayer[seat]).Any())
                 return;
             // Every person is ready: stand-in players take the free seats and are ready at once.
             for (var seat = 0; seat < MjConst.USER_COUNTS; seat++)
@@ -213,8 +200,7 @@ namespace MahjongServer
         {
             var room = Rooms.RoomOf(session);
             var seat = SeatOf(room, session);
-            if (NotTurn(session, room, IsTurn(room, seat)))
-                return;
+            CheckTurn(room, IsTurn(room, seat));
             if (!Hand(room, seat).Contains(req.ItemNum))
                 throw new ServerError("手里没有这张牌");
             PlayOne(room, seat, req.ItemNum, req.ItemIndex, req.InsertIndex);
@@ -279,12 +265,15 @@ namespace MahjongServer
         static void Next(Room room)
         {
             if (room.RoomData.CurPlayer.Count == 0)
-            {
-                Rooms.Send(room, InterfaceGene.GeneCardHuRes());
-                EndHand(room);
-            }
+                CardHu(room);
             else
                 StandInMoves(room);
+        }
+
+        static void CardHu(Room room)
+        {
+            Rooms.Send(room, InterfaceGene.GeneCardHuRes());
+            EndHand(room);
         }
 
         /// <summary>
@@ -309,8 +298,7 @@ namespace MahjongServer
         {
             var room = Rooms.RoomOf(session);
             var seat = SeatOf(room, session);
-            if (NotTurn(session, room, IsClaim(room, seat)))
-                return;
+            CheckTurn(room, IsClaim(room, seat));
             var roomData = room.RoomData;
             Spend(room, seat);
             roomData.CurPlayer.RemoveAt(roomData.CurPlayer.LastIndexOfEx(seat));
@@ -344,15 +332,15 @@ namespace MahjongServer
         {
             var room = Rooms.RoomOf(session);
             var seat = SeatOf(room, session);
-            if (NotTurn(session, room, IsClaim(room, seat)))
-                return;
+            CheckTurn(room, IsClaim(room, seat));
             Claim(room, seat, 2, PenGangType.Pen);
             Rooms.Send(room, InterfaceGene.GenePenRes(seat, req.PenIndex, 0));
         }
 
         /// <summary>
         /// On a discard (three in hand), concealed (four in hand) or added to an earlier pen (the
-        /// fourth in hand); the replacement comes from the end of the wall.
+        /// fourth in hand); the last two at any time of the hand, as the client offers them. The
+        /// replacement comes from the end of the wall; with none left the hand is drawn.
         /// </summary>
         static void Handle(Session session, Proto_GangReq req)
         {
@@ -360,8 +348,12 @@ namespace MahjongServer
             var seat = SeatOf(room, session);
             var tile = req.GangNum;
             var melds = room.RoomData.UnNUsing[seat].Sint32;
-            if (NotTurn(session, room, req.GangType == Proto_GangType.GangOther ? IsClaim(room, seat) : IsTurn(room, seat)) || WallUsedUp(session, room))
+            CheckTurn(room, req.GangType != Proto_GangType.GangOther || IsClaim(room, seat));
+            if (room.RoomData.CurCount == 0)
+            {
+                CardHu(room);
                 return;
+            }
             switch (req.GangType)
             {
                 case Proto_GangType.GangOther:
@@ -388,17 +380,21 @@ namespace MahjongServer
 
         /// <summary>
         /// The fa tile (shown as 99) is set aside, at any time of the hand, for a replacement from the
-        /// end of the wall.
+        /// end of the wall; with none left the hand is drawn.
         /// </summary>
         static void Handle(Session session, Proto_FaReq req)
         {
             var room = Rooms.RoomOf(session);
             var seat = SeatOf(room, session);
             var fa = MjConst.GetRealFa(room.RoomData.Rascal);
-            if (NotTurn(session, room, true) || WallUsedUp(session, room))
-                return;
+            CheckTurn(room, true);
             if (!Hand(room, seat).Contains(fa))
                 throw new ServerError("手里没有发");
+            if (room.RoomData.CurCount == 0)
+            {
+                CardHu(room);
+                return;
+            }
             Take(room, seat, fa, 1);
             room.RoomData.FaCount[seat]++;
             var drawn = Replace(room, seat);
@@ -426,10 +422,9 @@ namespace MahjongServer
         {
             var room = Rooms.RoomOf(session);
             var seat = SeatOf(room, session);
-            if (NotTurn(session, room, IsTurn(room, seat)))
-                return;
+            CheckTurn(room, IsTurn(room, seat));
             if (!Hu(room, seat, req.Normals.ToList(), req.HuType))
-                throw new ServerError("这手牌不能胡");
+                session.Send(InterfaceGene.GeneTcpMsgBoxRes("胡牌", "这手牌不能胡"));
         }
 
         /// <summary>
@@ -472,7 +467,8 @@ namespace MahjongServer
         /// <summary>
         /// The hand is over and the room waits for everyone to be ready, cleared as the client's
         /// AddHuRes clears it. After the rounds the config asks for, the game is over: each person's
-        /// play count, goal and coins (one coin a point) change, and the room closes.
+        /// play count, goal and coins (one coin a point) change, the game goes into the history, and
+        /// the room closes.
         /// </summary>
         static void EndHand(Room room)
         {
@@ -503,6 +499,7 @@ namespace MahjongServer
             foreach (var account in people)
                 people.ForEach(a => a.Send(InterfaceGene.GeneUpdateUserInfoRes(account.UserId, account.InfoEx)));
             Rooms.Send(room, InterfaceGene.GeneGameOverRes());
+            History.Record(room);
             Rooms.Close(room);
         }
     }

@@ -136,6 +136,9 @@ namespace UnityPlayer
                 // The name's input field, and the button that closes the details.
                 t.Find("Other/GroupConstInfo/BG/GroupName/0").GetComponent<InputField>();
                 t.Find("Other/GroupDetails/Cancels/0").GetComponent<Button>();
+                // The give panel's amount and user id fields.
+                foreach (var field in new[] { "Money", "UserId" })
+                    t.Find("Other/GiveMoneyPanel/BG/" + field + "/0").GetComponent<InputField>();
             };
             // CreateRoomLayer: three toggles in each group (1/2/4 rounds, 0/1/10 pens).
             Host.Prefabs["Prefabs/UI/DialogImple/SwitchLayers/Layers/CreateRoomLayer"] = t =>
@@ -149,6 +152,8 @@ namespace UnityPlayer
                 for (var i = 0; i < 6; i++) t.Find("Top/RoomIds").GetChild(i).GetComponent<Text>();
                 foreach (var name in "1 2 3 4 5 6 7 8 9 0 delete clear".Split(' ')) t.Find("Top/Btns/" + name).GetComponent<Button>();
             };
+            // RankHistoryLayer: a row's four names.
+            Host.Prefabs["Prefabs/UI/DialogImple/SwitchLayers/Layers/RankHistoryLayer"] = t => t.Find("Top/Viewport/Content/0/ItemBg/Users").GetChild(3);
             // SignUpDialog: one gender toggle per Proto_Gender name, the first on.
             Host.Prefabs["Prefabs/UI/DialogImple/SignUpDialog"] = t =>
             {
@@ -326,6 +331,7 @@ namespace UnityPlayer
             if (Host.Has(go, typeof(Scrollbar)) is Scrollbar bar) line.Append(" [" + bar.value.ToString("0.##", CultureInfo.InvariantCulture) + "]");
             if (Host.Has(go, typeof(Dropdown)) is Dropdown dropdown) line.Append(" [" + dropdown.value + "]");
             if (Host.Has(go, typeof(Button)) is Button button) line.Append(button.interactable ? " [button]" : " [button off]");
+            if (Host.Has(go, typeof(Outline)) is Outline outline && outline.enabled) line.Append(" [outline]");
             Console.WriteLine(line);
             foreach (var child in Children(t)) Print(child, Segment(child), depth + 1);
         }

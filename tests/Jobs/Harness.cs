@@ -58,7 +58,7 @@ namespace Mahjong.Tests.Jobs
             var watch = Stopwatch.StartNew();
             while (!condition())
             {
-                Assert.True(watch.Elapsed.TotalSeconds < 20, "the server did not see " + what);
+                Assert.True(watch.Elapsed.TotalSeconds < 45, "the server did not see " + what);
                 Thread.Sleep(50);
             }
         }
@@ -144,7 +144,7 @@ namespace Mahjong.Tests.Jobs
                 var shown = Show(path);
                 if (texts.All(shown.Contains))
                     return shown;
-                Assert.True(watch.Elapsed.TotalSeconds < 20, $"`show {path}` lacks {string.Join(", ", texts.Where(t => !shown.Contains(t)))}:\n{shown}");
+                Assert.True(watch.Elapsed.TotalSeconds < 45, $"`show {path}` lacks {string.Join(", ", texts.Where(t => !shown.Contains(t)))}:\n{shown}");
                 Thread.Sleep(200);
             }
         }

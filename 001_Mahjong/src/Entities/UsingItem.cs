@@ -107,9 +107,9 @@ namespace Mahjong.Entities
                         break;
                     case Proto_GangType.GangSelf://补杠。
 
-                        // The hand is trimmed by four here while the existing pung entry is
-                        // rewritten in place.
-                        for ( int i = 0; i < 4; i++ ) { NormalsRemoveOne( itemShowNum ); }
+                        // One hand tile joins the existing pung, whose entry is rewritten in
+                        // place.
+                        NormalsRemoveOne( itemShowNum );
 
                         UnNormalsChangePenToGang( itemRealNum, out existPenIndex );
                         break;

@@ -371,9 +371,9 @@ namespace Mahjong.CS_Share.HuPaiHelpers
     /// </summary>
     private bool CheckShiSanLan()
     {
-      // ShiSanLan needs MenQing, at least one wildcard, and at most one wildcard-face copy, which
-      // is then counted as a zhong.
-      if (!_huItems.Contains(Proto_HuItems.MenQing) ||
+      // ShiSanLan needs fourteen loose tiles (MenQing alone lets a concealed kong through), at least
+      // one wildcard, and at most one wildcard-face copy, which is then counted as a zhong.
+      if (_unNormals.Count > 0 || !_huItems.Contains(Proto_HuItems.MenQing) ||
       _huItems.Contains(Proto_HuItems.YingDu) || _changedZhongCount > 1)
       {
         return false;

@@ -410,9 +410,8 @@ namespace Mahjong.Scenes.Game
             MsgBox.Instance.Hide();
             _deleteRoomMsgBox = null;
             GlobalMask.Instance.Hide();
-            // Only an index above zero names the player who refused. Seat 0 never gets a message
-            // here.
-            if (realUserIndex > 0)
+            // The index names the seat of the player who refused.
+            if (realUserIndex >= 0)
             {
                 AlertText.Instance.Show($"{CurRoom.Instance.SelfRoomData.RoomData.RoomUsers[realUserIndex].UserName}  不同意解散房间！");
             }

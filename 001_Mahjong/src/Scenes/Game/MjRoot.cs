@@ -256,7 +256,7 @@ namespace Mahjong.Scenes.Game
             var tempPos = 0f;
             // With a pong index the kong takes the old pong's x. Otherwise it is appended after
             // the last row entry, using the 9.8 gap after a leading tile or that meld's length.
-            if (existPenIndex>0)
+            if (existPenIndex>=0)
             {
                 tempPos = tempStartX;
             }

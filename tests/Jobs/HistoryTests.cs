@@ -1,0 +1,143 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Mahjong.CS_Share.Statics;
+using Xunit;
+using static Mahjong.Tests.Jobs.Client;
+
+namespace Mahjong.Tests.Jobs
+{
+    /// <summary>
+    /// Giving coins to another user, the rank history and the details of a finished game.
+    /// </summary>
+    public class HistoryTests
+    {
+        const string Box = "MainViewCanvas/MsgBox(Clone)";
+        const string Give = Lobby + "/Other/GiveMoneyPanel/BG";
+        const string Coin = Lobby + "/Left/Items/Coin";
+        const string Layers = "MainViewCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SwitchLayers.Layers.";
+        const string History = Layers + "RankHistoryLayer.prefab/Top";
+        const string HuDialog = "MainViewCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.HuDialog.prefab/BG";
+        const string InGame = "GameCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.HuDialog.prefab/BG";
+
+        static Client Player(Server server, string name)
+        {
+            var client = new Client(server);
+            client.SignUp(name, "pw1");
+            client.LogIn(name, "pw1");
+            return client;
+        }
+
+        static void GiveCoins(Client client, string money, string userId)
+        {
+            client.Do($"click {Coin}", $"type {Give}/Money/0 {money}", $"type {Give}/UserId/0 {userId}", $"click {Give}/Confirm");
+        }
+
+        [Fact]
+        public void GiveCoinsAfterConfirmingTheName()
+        {
+            using var server = new Server();
+            using var ann = Player(server, "ann");
+            using var bob = Player(server, "bob");
+            GiveCoins(ann, "5", "100002");
+            ann.WaitFor(Box, "确认赠与用户ID:[100002]", "赠与后账户剩余995");
+            ann.Do($"click {Box}/Bg/Btns/2/0");
+            ann.WaitFor(Box, "确认赠与用户:[bob]");
+            ann.Do($"click {Box}/Bg/Btns/2/0");
+            ann.WaitFor(Box, "赠与成功");
+            ann.WaitFor(Coin, "\"995\"");
+            bob.WaitFor(Coin, "\"1005\"");
+            bob.Do($"click {Lobby}/Top/GoBack");
+            bob.WaitFor(Box, "确定要登出吗");
+            bob.Do($"click {Box}/Bg/Btns/2/0");
+            bob.LogIn("bob", "pw1");
+            bob.WaitFor(Coin, "\"1005\"");
+        }
+
+        [Fact]
+        public void GiveCoinsRefusesZeroTooManyNoUserAndUnknownUser()
+        {
+            using var server = new Server();
+            using var ann = Player(server, "ann");
+            foreach (var (money, userId, message) in new[] {("0", "100002", "赠与数量必须大于0"), ("2000", "100002", "剩余代币不足"), ("5", "0", "用户Id必须大于0")})
+            {
+                GiveCoins(ann, money, userId);
+                ann.WaitFor(Box, message);
+                ann.Do($"click {Box}/Bg/Btns/1/0");
+            }
+            Assert.Equal(0, server.Count("Proto_GiveMoneyToOthersReq"));
+            GiveCoins(ann, "5", "999");
+            ann.WaitFor(Box, "确认赠与用户ID:[999]");
+            ann.Do($"click {Box}/Bg/Btns/2/0");
+            ann.WaitFor(Box, "用户不存在");
+            ann.WaitFor(Coin, "\"1000\"");
+        }
+
+        /// <summary>
+        /// A whole game of one round as in PlayTests: the stand-ins win three hands, then the user
+        /// the fourth after a concealed gang; back in the lobby. Returns the room number.
+        /// </summary>
+        static string PlayWholeGame(Client client)
+        {
+            client.Do($"click {Lobby}/Top/CreateRoomBtn", "wait 1", $"click {Layers}CreateRoomLayer.prefab/Left/PlayTimes/0", $"click {Layers}CreateRoomLayer.prefab/Bottom/Confirm");
+            var number = Regex.Match(client.WaitFor("GameCanvas/RoomID/ID", "ID \""), "\\d{6}").Value;
+            client.Do("click GameCanvas/Prepare/ReadyBtn");
+            client.WaitFor("MjRoot/NUsing/1", "41");
+            client.Do("touch MjRoot/NUsing/1/41", "wait 0.2", "touch MjRoot/NUsing/1/41");
+            foreach (var winner in new[] {"电脑1", "电脑2", "电脑3"})
+            {
+                client.WaitFor(InGame + "/RawImage/Right/Users/0", winner);
+                client.Do($"click {InGame}/ConfirmBtn");
+            }
+            client.WaitFor("MjRoot/NUsing/1", "21#9", "29#13");
+            client.WaitFor("GameCanvas/Play/Choose", "Hu");
+            client.Do("touch MjRoot/NUsing/1/21#6", "wait 0.2", "click GameCanvas/Play/Choose/Gang");
+            client.WaitFor("MjRoot/NUsing/1", "24");
+            client.Do("click GameCanvas/Play/Choose/Hu");
+            client.WaitFor(InGame + "/RawImage/Right/Users/0", "annabel");
+            client.Do($"click {InGame}/ConfirmBtn");
+            client.WaitFor("GameCanvas/Dialog(Clone)/Dialogs", "RankLayer");
+            client.Do("click GameCanvas/Dialog(Clone)/Bg");
+            client.WaitFor(Lobby + "/Left/Items/PlayTimes", "\"1\"");
+            return number;
+        }
+
+        [Fact]
+        public void RankHistoryListsTheGameAndOpensItsRanksAndHands()
+        {
+            int[] head =
+            {
+                43, 14, 31, 32, 33, 34, 35, 36, 37, 38, 39, 26, 27, 28, 41,
+                11, 12, 13, 15, 16, 17, 21, 21, 21, 21, 22, 23, 29,
+                18, 19, 22, 22, 26, 31, 32, 33, 34, 35, 36, 42, 42,
+                14, 18, 19, 27, 27, 31, 32, 33, 37, 38, 39, 42, 42,
+                29
+            }, end = {24, 28};
+            var rest = Enumerable.Range(1, 5).SelectMany(t => Enumerable.Range(t * 10 + 1, MjConst.MjIndexLength[t])).SelectMany(n => Enumerable.Repeat(n, 4)).ToList();
+            foreach (var tile in head.Concat(end))
+                rest.Remove(tile);
+            var deck = Path.GetTempFileName();
+            File.WriteAllText(deck, string.Join(" ", head.Concat(rest).Concat(end)));
+            using var server = new Server(new[] {"--deck", deck});
+            using var ann = Player(server, "annabel");
+            ann.Do($"click {Lobby}/Top/RankHistoryBtn");
+            ann.WaitFor(History, "None");
+            ann.Do("click MainViewCanvas/Dialog(Clone)/Bg");
+
+            var number = PlayWholeGame(ann);
+            ann.Do($"click {Lobby}/Top/RankHistoryBtn");
+            var row = ann.WaitFor(History + "/Viewport/Content/0", "RoomId \"" + number, "PlayTimes \"1\"", "Win \"15\"", "\"ann\" [outline]", "电脑3");
+            Assert.Matches("Time \"\\d{4}-\\d\\d-\\d\\d \\d\\d:\\d\\d\"", row);
+            Assert.DoesNotContain("None", ann.Show(History));
+
+            ann.Do($"click {History}/Viewport/Content/0/ItemBg");
+            var ranks = ann.WaitFor(Layers + "RankLayer.prefab/Top", "Name \"电脑3\"");
+            Assert.Matches("0\n *Name \"annabel\"\n *Total \"4\"\n *Win \"1\"\n *Lose \"3\"\n *Goal \"15\"", ranks);
+            Assert.DoesNotContain("Money", ranks);
+            ann.Do($"click {Layers}RankLayer.prefab/Top/BG/Button");
+            ann.WaitFor(HuDialog + "/Title", "1/1圈", "北(1庄)");
+            ann.Do($"click {HuDialog}/Arrow/ArrowLeft");
+            ann.WaitFor(HuDialog + "/Title", "西(1庄)");
+        }
+    }
+}
