@@ -112,13 +112,8 @@ namespace Mahjong.Tests.Jobs
                 18, 19, 22, 22, 26, 31, 32, 33, 34, 35, 36, 42, 42,
                 14, 18, 19, 27, 27, 31, 32, 33, 37, 38, 39, 42, 42,
                 29
-            }, end = {24, 28};
-            var rest = Enumerable.Range(1, 5).SelectMany(t => Enumerable.Range(t * 10 + 1, MjConst.MjIndexLength[t])).SelectMany(n => Enumerable.Repeat(n, 4)).ToList();
-            foreach (var tile in head.Concat(end))
-                rest.Remove(tile);
-            var deck = Path.GetTempFileName();
-            File.WriteAllText(deck, string.Join(" ", head.Concat(rest).Concat(end)));
-            using var server = new Server(new[] {"--deck", deck});
+            };
+            using var server = PlayTests.WithDeck(head, 24, 28);
             using var ann = Player(server, "annabel");
             ann.Do($"click {Lobby}/Top/RankHistoryBtn");
             ann.WaitFor(History, "None");

@@ -42,7 +42,7 @@ namespace Mahjong.Tests.Jobs
         /// the draws from the front (head); the other tiles; then the end, drawn from the back two by
         /// two (the second last, the last, the fourth last, ...).
         /// </summary>
-        static Server WithDeck(IEnumerable<int> head, params int[] end)
+        internal static Server WithDeck(IEnumerable<int> head, params int[] end)
         {
             var rest = Enumerable.Range(1, 5).SelectMany(t => Enumerable.Range(t * 10 + 1, MjConst.MjIndexLength[t])).SelectMany(n => Enumerable.Repeat(n, 4)).ToList();
             foreach (var tile in head.Concat(end))

@@ -137,7 +137,7 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
             }
             // The outline is shown only when exactly one displayed name matches the current user,
             // so shortened duplicate names give no highlight.
-            List<Text> namesImages = namesTrsf.GetComponentsInChildren<Text>().Where(s => s.text == CurUser.Instance.RedisUser.UserName).ToList();
+            List<Text> namesImages = namesTrsf.GetComponentsInChildren<Text>().Where(s => s.text == CurUser.Instance.RedisUser.UserName.GetUserNameStr(3)).ToList();
             if (namesImages.Count == 1)
             {
                 namesImages[0].transform.parent.GetComponentInChildren<Outline>().enabled = true;
