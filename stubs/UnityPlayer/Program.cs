@@ -90,6 +90,8 @@ namespace UnityPlayer
             Host.Scenes["MainView"] = () => Host.Put("MainViewCanvas", T("Mahjong.Scenes.MainView.MainViewCanvas"));
             Host.Scenes["Game"] = () =>
             {
+                // The four seats are there when the canvas wakes, so the dealer's crown is placed at once.
+                Host.Put("GameCanvas/Users").transform.GetChild(3);
                 Host.Put("GameCanvas", T("Mahjong.Scenes.Game.GameCanvas"));
                 Host.Put("SelfCamera", typeof(Camera));
                 Host.Put("MjCamera", typeof(Camera));

@@ -137,6 +137,7 @@ namespace Mahjong.Tests.Jobs
             again.WaitFor(Login, "LoginBtn");
             again.Do($"type {Login}/UserName bob", $"type {Login}/Password pw1", $"click {Login}/LoginBtn");
             again.WaitFor("GameCanvas/RoomID/ID", number);
+            again.WaitFor("GameCanvas/Users/3", "Name \"ann\"", "Zhuang");
             server.WaitUntil(() => !ann.Show("GameCanvas/Users/1").Contains("color"), "ann seeing bob back");
 
             Exit(again);
