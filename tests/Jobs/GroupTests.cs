@@ -19,14 +19,6 @@ namespace Mahjong.Tests.Jobs
         const string Picker = Lobby + "/Other/SelectGroup/BG";
         const string Picks = Picker + "/Scroll View/Viewport/Content";
 
-        static Client Player(Server server, string name)
-        {
-            var client = new Client(server);
-            client.SignUp(name, "pw1");
-            client.LogIn(name, "pw1");
-            return client;
-        }
-
         /// <summary>
         /// The path of the row under PATH whose lines hold the text.
         /// </summary>
@@ -68,7 +60,7 @@ namespace Mahjong.Tests.Jobs
         public void CreateGroupRefusesBadNamesShowsTheRowAndCopiesIds()
         {
             using var server = new Server();
-            using var ann = Player(server, "ann");
+            using var ann = LoggedIn(server, "ann");
             ann.Do($"click {Lobby}/Right/Create");
             foreach (var (name, message) in new[] {("", "请填写群组名称"), ("ab", "不少于2个汉字"), ("一二三四五六七八九", "不多于8个汉字")})
             {
@@ -101,8 +93,8 @@ namespace Mahjong.Tests.Jobs
         public void JoinWaitsForTheOwnerAndSettingsReachEveryMember()
         {
             using var server = new Server();
-            using var ann = Player(server, "ann");
-            using var bob = Player(server, "bob");
+            using var ann = LoggedIn(server, "ann");
+            using var bob = LoggedIn(server, "bob");
             Create(ann, "牌友之家");
             bob.Do($"click {Lobby}/Right/Join");
             bob.WaitFor(Join, "牌友之家", "GroupID \"1001\"");
@@ -133,9 +125,9 @@ namespace Mahjong.Tests.Jobs
         public void GroupDetailsFollowMembersOfflineOnlineAndIntoAGame()
         {
             using var server = new Server();
-            using var ann = Player(server, "ann");
+            using var ann = LoggedIn(server, "ann");
             string data;
-            using (var bob = Player(server, "bob"))
+            using (var bob = LoggedIn(server, "bob"))
             {
                 data = bob.Data;
                 Create(ann, "牌友之家");
@@ -150,10 +142,8 @@ namespace Mahjong.Tests.Jobs
             Assert.DoesNotContain("OutlineBG", ann.WaitFor(Details, "GroupUserNum \"2 / 2\""));
 
             // Into a game of his own.
-            const string createRoom = "MainViewCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SwitchLayers.Layers.CreateRoomLayer.prefab";
-            again.Do($"click {Lobby}/Top/CreateRoomBtn");
-            again.WaitFor(createRoom, "Confirm");
-            again.Do($"click {createRoom}/Bottom/Confirm");
+            again.OpenCreateRoom();
+            again.Create();
             ann.WaitFor(Row(ann, Members, "\"bob\""), "FightingBG", "Gaming");
         }
 
@@ -161,8 +151,8 @@ namespace Mahjong.Tests.Jobs
         public void FireQuitAndDeleteDropTheGroup()
         {
             using var server = new Server();
-            using var ann = Player(server, "ann");
-            using var bob = Player(server, "bob");
+            using var ann = LoggedIn(server, "ann");
+            using var bob = LoggedIn(server, "bob");
             Create(ann, "牌友之家");
             Apply(ann, bob, "牌友之家");
             bob.WaitFor(Right, "牌友之家");
@@ -201,7 +191,7 @@ namespace Mahjong.Tests.Jobs
         public void MatchPickerKeepsItsTicksAndCancelStopsMatching()
         {
             using var server = new Server();
-            using var ann = Player(server, "ann");
+            using var ann = LoggedIn(server, "ann");
             Create(ann, "第一群");
             Create(ann, "第二群");
             ann.Do($"click {Lobby}/Bottom/StartMatch");
@@ -224,10 +214,10 @@ namespace Mahjong.Tests.Jobs
         public void FourMatchingMembersEnterOneRoom()
         {
             using var server = new Server();
-            using var ann = Player(server, "ann");
-            using var bob = Player(server, "bob");
-            using var cat = Player(server, "cat");
-            using var dan = Player(server, "dan");
+            using var ann = LoggedIn(server, "ann");
+            using var bob = LoggedIn(server, "bob");
+            using var cat = LoggedIn(server, "cat");
+            using var dan = LoggedIn(server, "dan");
             var players = new[] {ann, bob, cat, dan};
             Create(ann, "雀友会");
             foreach (var member in players.Skip(1))

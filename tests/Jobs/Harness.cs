@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -76,7 +77,10 @@ namespace Mahjong.Tests.Jobs
     {
         public const string Login = "EnterGameCanvas/LoginPanel";
         public const string SignUpDialog = "EnterGameCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SignUpDialog.prefab/BG";
-        public const string Lobby = "MainViewCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SwitchLayers.Layers.AutoMatchLayer.prefab";
+        public const string Layers = "MainViewCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SwitchLayers.Layers.";
+        public const string Lobby = Layers + "AutoMatchLayer.prefab";
+        public const string CreateRoom = Layers + "CreateRoomLayer.prefab";
+        public const string JoinRoom = Layers + "JoinRoomLayer.prefab";
 
         readonly Process _process;
         readonly StringBuilder _output = new StringBuilder();
@@ -149,14 +153,25 @@ namespace Mahjong.Tests.Jobs
             }
         }
 
-        public void SignUp(string name, string password)
+        public void SignUp(string name, string password, string gender = "Boy")
         {
             WaitFor(Login, "LoginBtn");
             Do("click " + Login + "/SignUpBtn");
             WaitFor(SignUpDialog, "SignUpBtn");
-            Do($"type {SignUpDialog}/UserName {name}", $"type {SignUpDialog}/Password {password}", $"click {SignUpDialog}/SignUpBtn");
+            Do($"click {SignUpDialog}/Gender/{gender}", $"type {SignUpDialog}/UserName {name}", $"type {SignUpDialog}/Password {password}", $"click {SignUpDialog}/SignUpBtn");
             // The success alert is short-lived; the login fields it fills are not.
             WaitFor(Login, $"UserName \"{name}\"", $"Password \"{password}\"");
+        }
+
+        /// <summary>
+        /// A new client, signed up and logged in with the password pw1.
+        /// </summary>
+        public static Client LoggedIn(Server server, string name, string gender = "Boy", params string[] options)
+        {
+            var client = new Client(server, null, options);
+            client.SignUp(name, "pw1", gender);
+            client.LogIn(name, "pw1");
+            return client;
         }
 
         public void LogIn(string name, string password)
@@ -164,6 +179,35 @@ namespace Mahjong.Tests.Jobs
             WaitFor(Login, "LoginBtn");
             Do($"type {Login}/UserName {name}", $"type {Login}/Password {password}", $"click {Login}/LoginBtn");
             WaitFor(Lobby + "/Left/Items/UserName", name);
+        }
+
+        /// <summary>
+        /// Opens Create Room from the lobby.
+        /// </summary>
+        public void OpenCreateRoom()
+        {
+            Do($"click {Lobby}/Top/CreateRoomBtn");
+            WaitFor(CreateRoom, "Confirm");
+        }
+
+        /// <summary>
+        /// Creates a room with the config as Create Room holds it; returns the room number.
+        /// </summary>
+        public string Create()
+        {
+            Do($"click {CreateRoom}/Bottom/Confirm");
+            return Regex.Match(WaitFor("GameCanvas/RoomID/ID", "ID \""), "\"(\\d{6})\"").Groups[1].Value;
+        }
+
+        /// <summary>
+        /// Types the room number in Join Room from the lobby.
+        /// </summary>
+        public void Join(string number)
+        {
+            Do($"click {Lobby}/Top/JoinRoomBtn");
+            WaitFor(JoinRoom, "clear");
+            Do($"click {JoinRoom}/Top/Btns/clear");
+            Do(number.Select(d => $"click {JoinRoom}/Top/Btns/{d}").ToArray());
         }
 
         public void Dispose()

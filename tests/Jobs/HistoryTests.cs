@@ -1,7 +1,3 @@
-using System.IO;
-using System.Linq;
-using System.Text.RegularExpressions;
-using Mahjong.CS_Share.Statics;
 using Xunit;
 using static Mahjong.Tests.Jobs.Client;
 
@@ -15,18 +11,8 @@ namespace Mahjong.Tests.Jobs
         const string Box = "MainViewCanvas/MsgBox(Clone)";
         const string Give = Lobby + "/Other/GiveMoneyPanel/BG";
         const string Coin = Lobby + "/Left/Items/Coin";
-        const string Layers = "MainViewCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SwitchLayers.Layers.";
         const string History = Layers + "RankHistoryLayer.prefab/Top";
         const string HuDialog = "MainViewCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.HuDialog.prefab/BG";
-        const string InGame = "GameCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.HuDialog.prefab/BG";
-
-        static Client Player(Server server, string name)
-        {
-            var client = new Client(server);
-            client.SignUp(name, "pw1");
-            client.LogIn(name, "pw1");
-            return client;
-        }
 
         static void GiveCoins(Client client, string money, string userId)
         {
@@ -37,8 +23,8 @@ namespace Mahjong.Tests.Jobs
         public void GiveCoinsAfterConfirmingTheName()
         {
             using var server = new Server();
-            using var ann = Player(server, "ann");
-            using var bob = Player(server, "bob");
+            using var ann = LoggedIn(server, "ann");
+            using var bob = LoggedIn(server, "bob");
             GiveCoins(ann, "5", "100002");
             ann.WaitFor(Box, "确认赠与用户ID:[100002]", "赠与后账户剩余995");
             ann.Do($"click {Box}/Bg/Btns/2/0");
@@ -58,7 +44,7 @@ namespace Mahjong.Tests.Jobs
         public void GiveCoinsRefusesZeroTooManyNoUserAndUnknownUser()
         {
             using var server = new Server();
-            using var ann = Player(server, "ann");
+            using var ann = LoggedIn(server, "ann");
             foreach (var (money, userId, message) in new[] {("0", "100002", "赠与数量必须大于0"), ("2000", "100002", "剩余代币不足"), ("5", "0", "用户Id必须大于0")})
             {
                 GiveCoins(ann, money, userId);
@@ -73,53 +59,19 @@ namespace Mahjong.Tests.Jobs
             ann.WaitFor(Coin, "\"1000\"");
         }
 
-        /// <summary>
-        /// A whole game of one round as in PlayTests: the stand-ins win three hands, then the user
-        /// the fourth after a concealed gang; back in the lobby. Returns the room number.
-        /// </summary>
-        static string PlayWholeGame(Client client)
-        {
-            client.Do($"click {Lobby}/Top/CreateRoomBtn", "wait 1", $"click {Layers}CreateRoomLayer.prefab/Left/PlayTimes/0", $"click {Layers}CreateRoomLayer.prefab/Bottom/Confirm");
-            var number = Regex.Match(client.WaitFor("GameCanvas/RoomID/ID", "ID \""), "\\d{6}").Value;
-            client.Do("click GameCanvas/Prepare/ReadyBtn");
-            client.WaitFor("MjRoot/NUsing/1", "41");
-            client.Do("touch MjRoot/NUsing/1/41", "wait 0.2", "touch MjRoot/NUsing/1/41");
-            foreach (var winner in new[] {"电脑1", "电脑2", "电脑3"})
-            {
-                client.WaitFor(InGame + "/RawImage/Right/Users/0", winner);
-                client.Do($"click {InGame}/ConfirmBtn");
-            }
-            client.WaitFor("MjRoot/NUsing/1", "21#9", "29#13");
-            client.WaitFor("GameCanvas/Play/Choose", "Hu");
-            client.Do("touch MjRoot/NUsing/1/21#6", "wait 0.2", "click GameCanvas/Play/Choose/Gang");
-            client.WaitFor("MjRoot/NUsing/1", "24");
-            client.Do("click GameCanvas/Play/Choose/Hu");
-            client.WaitFor(InGame + "/RawImage/Right/Users/0", "annabel");
-            client.Do($"click {InGame}/ConfirmBtn");
-            client.WaitFor("GameCanvas/Dialog(Clone)/Dialogs", "RankLayer");
-            client.Do("click GameCanvas/Dialog(Clone)/Bg");
-            client.WaitFor(Lobby + "/Left/Items/PlayTimes", "\"1\"");
-            return number;
-        }
-
         [Fact]
         public void RankHistoryListsTheGameAndOpensItsRanksAndHands()
         {
-            int[] head =
-            {
-                43, 14, 31, 32, 33, 34, 35, 36, 37, 38, 39, 26, 27, 28, 41,
-                11, 12, 13, 15, 16, 17, 21, 21, 21, 21, 22, 23, 29,
-                18, 19, 22, 22, 26, 31, 32, 33, 34, 35, 36, 42, 42,
-                14, 18, 19, 27, 27, 31, 32, 33, 37, 38, 39, 42, 42,
-                29
-            };
-            using var server = PlayTests.WithDeck(head, 24, 28);
-            using var ann = Player(server, "annabel");
+            using var server = PlayTests.WholeGame();
+            using var ann = LoggedIn(server, "annabel");
             ann.Do($"click {Lobby}/Top/RankHistoryBtn");
             ann.WaitFor(History, "None");
             ann.Do("click MainViewCanvas/Dialog(Clone)/Bg");
 
-            var number = PlayWholeGame(ann);
+            var number = PlayTests.PlayWholeGame(ann);
+            ann.WaitFor("GameCanvas/Dialog(Clone)/Dialogs", "RankLayer");
+            ann.Do("click GameCanvas/Dialog(Clone)/Bg");
+            ann.WaitFor(Lobby + "/Left/Items/PlayTimes", "\"1\"");
             ann.Do($"click {Lobby}/Top/RankHistoryBtn");
             var row = ann.WaitFor(History + "/Viewport/Content/0", "RoomId \"" + number, "PlayTimes \"1\"", "Win \"15\"", "\"ann\" [outline]", "电脑3");
             Assert.Matches("Time \"\\d{4}-\\d\\d-\\d\\d \\d\\d:\\d\\d\"", row);

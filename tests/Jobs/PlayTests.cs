@@ -17,8 +17,6 @@ namespace Mahjong.Tests.Jobs
     /// </summary>
     public class PlayTests
     {
-        const string Layers = "MainViewCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SwitchLayers.Layers.";
-        const string CreateRoom = Layers + "CreateRoomLayer.prefab";
         const string MTSetUp = Layers + "MTSetUpLayer.prefab";
         const string Dialogs = "GameCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.";
         const string HuDialog = Dialogs + "HuDialog.prefab/BG";
@@ -42,7 +40,7 @@ namespace Mahjong.Tests.Jobs
         /// the draws from the front (head); the other tiles; then the end, drawn from the back two by
         /// two (the second last, the last, the fourth last, ...).
         /// </summary>
-        internal static Server WithDeck(IEnumerable<int> head, params int[] end)
+        static Server WithDeck(IEnumerable<int> head, params int[] end)
         {
             var rest = Enumerable.Range(1, 5).SelectMany(t => Enumerable.Range(t * 10 + 1, MjConst.MjIndexLength[t])).SelectMany(n => Enumerable.Repeat(n, 4)).ToList();
             foreach (var tile in head.Concat(end))
@@ -59,13 +57,10 @@ namespace Mahjong.Tests.Jobs
         /// </summary>
         static Client InRoom(Server server, string name, params string[] config)
         {
-            var client = new Client(server);
-            client.SignUp(name, "pw1");
-            client.LogIn(name, "pw1");
-            client.Do($"click {Lobby}/Top/CreateRoomBtn");
-            client.WaitFor(CreateRoom, "Confirm");
+            var client = LoggedIn(server, name);
+            client.OpenCreateRoom();
             client.Do(config);
-            client.Do($"click {CreateRoom}/Bottom/Confirm");
+            client.Create();
             client.WaitFor("GameCanvas/Prepare", "ReadyBtn");
             return client;
         }
@@ -183,15 +178,38 @@ namespace Mahjong.Tests.Jobs
         [Fact]
         public void WholeGameToGameOver()
         {
-            using var server = WithDeck(new[]
-            {
-                43, 14, 31, 32, 33, 34, 35, 36, 37, 38, 39, 26, 27, 28, 41,
-                11, 12, 13, 15, 16, 17, 21, 21, 21, 21, 22, 23, 29,
-                18, 19, 22, 22, 26, 31, 32, 33, 34, 35, 36, 42, 42,
-                14, 18, 19, 27, 27, 31, 32, 33, 37, 38, 39, 42, 42,
-                29
-            }, 24, 28);
-            using var ann = InRoom(server, "ann", $"click {CreateRoom}/Left/PlayTimes/0");
+            using var server = WholeGame();
+            using var ann = LoggedIn(server, "ann");
+            PlayWholeGame(ann);
+            var rank = ann.WaitFor(Dialogs + "SwitchLayers.Layers.RankLayer.prefab/Top", "Money", "1015");
+            Assert.Matches("Name \"ann\"\n *Total \"4\"\n *Win \"1\"\n *Lose \"3\"\n *Goal \"15\"", rank);
+            ann.Do("click GameCanvas/Dialog(Clone)/Bg");
+            ann.WaitFor(Lobby + "/Left/Items/Coin", "\"1015\"");
+            ann.WaitFor(Lobby + "/Left/Items/PlayTimes", "\"1\"");
+        }
+
+        /// <summary>
+        /// The wall of a one-round game: the seat after the dealer wins on its first draw.
+        /// </summary>
+        internal static Server WholeGame() => WithDeck(new[]
+        {
+            43, 14, 31, 32, 33, 34, 35, 36, 37, 38, 39, 26, 27, 28, 41,
+            11, 12, 13, 15, 16, 17, 21, 21, 21, 21, 22, 23, 29,
+            18, 19, 22, 22, 26, 31, 32, 33, 34, 35, 36, 42, 42,
+            14, 18, 19, 27, 27, 31, 32, 33, 37, 38, 39, 42, 42,
+            29
+        }, 24, 28);
+
+        /// <summary>
+        /// On the wall of WholeGame, a one-round room played to its end: the stand-ins win three hands,
+        /// then the user the fourth; returns the room number.
+        /// </summary>
+        internal static string PlayWholeGame(Client ann)
+        {
+            ann.OpenCreateRoom();
+            ann.Do($"click {CreateRoom}/Left/PlayTimes/0");
+            var number = ann.Create();
+            ann.WaitFor("GameCanvas/Prepare", "ReadyBtn");
             ann.Do(Ready);
             Expect(ann, Hand, "14 26 27 28 31 32 33 34 35 36 37 38 39 41");
             Tap(ann, "41");
@@ -210,11 +228,7 @@ namespace Mahjong.Tests.Jobs
             ann.WaitFor(HuDialog + "/Title", "北(1庄)");
             ann.Do($"click {HuDialog}/ConfirmBtn");
             ann.WaitFor("GameCanvas/AlertText(Clone)", "本局游戏已结束");
-            var rank = ann.WaitFor(Dialogs + "SwitchLayers.Layers.RankLayer.prefab/Top", "Money", "1015");
-            Assert.Matches("Name \"ann\"\n *Total \"4\"\n *Win \"1\"\n *Lose \"3\"\n *Goal \"15\"", rank);
-            ann.Do("click GameCanvas/Dialog(Clone)/Bg");
-            ann.WaitFor(Lobby + "/Left/Items/Coin", "\"1015\"");
-            ann.WaitFor(Lobby + "/Left/Items/PlayTimes", "\"1\"");
+            return number;
         }
 
         /// <summary>
@@ -238,13 +252,9 @@ namespace Mahjong.Tests.Jobs
                 var number = Regex.Match(clients[0].Show("GameCanvas/RoomID/ID"), "\\d{6}").Value;
                 foreach (var name in new[] {"bob", "cat", "dan"})
                 {
-                    var client = new Client(server);
+                    var client = LoggedIn(server, name);
                     clients.Add(client);
-                    client.SignUp(name, "pw1");
-                    client.LogIn(name, "pw1");
-                    client.Do($"click {Lobby}/Top/JoinRoomBtn");
-                    client.WaitFor(Layers + "JoinRoomLayer.prefab", "clear");
-                    client.Do(number.Select(d => $"click {Layers}JoinRoomLayer.prefab/Top/Btns/{d}").ToArray());
+                    client.Join(number);
                     client.WaitFor("GameCanvas/Users", name);
                 }
                 var (ann, bob, cat, dan) = (clients[0], clients[1], clients[2], clients[3]);

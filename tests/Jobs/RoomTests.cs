@@ -1,6 +1,4 @@
-using System.Linq;
 using System.Net;
-using System.Text.RegularExpressions;
 using Google.Protobuf;
 using Proto.ProtoInterface;
 using Proto.ProtoTransfers;
@@ -14,42 +12,8 @@ namespace Mahjong.Tests.Jobs
     /// </summary>
     public class RoomTests
     {
-        const string Layers = "MainViewCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SwitchLayers.Layers.";
-        const string CreateRoom = Layers + "CreateRoomLayer.prefab";
-        const string JoinRoom = Layers + "JoinRoomLayer.prefab";
         const string MTSetUp = Layers + "MTSetUpLayer.prefab";
         const string InRoom = "GameCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SwitchLayers.Layers.";
-
-        static Client LoggedIn(Server server, string name)
-        {
-            var client = new Client(server);
-            client.SignUp(name, "pw1");
-            client.LogIn(name, "pw1");
-            return client;
-        }
-
-        static void OpenCreateRoom(Client client)
-        {
-            client.Do($"click {Lobby}/Top/CreateRoomBtn");
-            client.WaitFor(CreateRoom, "Confirm");
-        }
-
-        /// <summary>
-        /// Creates a room with the config as it stands; returns the room number.
-        /// </summary>
-        static string Create(Client client)
-        {
-            client.Do($"click {CreateRoom}/Bottom/Confirm");
-            return Regex.Match(client.WaitFor("GameCanvas/RoomID/ID", "ID \""), "\"(\\d{6})\"").Groups[1].Value;
-        }
-
-        static void Join(Client client, string number)
-        {
-            client.Do($"click {Lobby}/Top/JoinRoomBtn");
-            client.WaitFor(JoinRoom, "clear");
-            client.Do($"click {JoinRoom}/Top/Btns/clear");
-            client.Do(number.Select(d => $"click {JoinRoom}/Top/Btns/{d}").ToArray());
-        }
 
         /// <summary>
         /// Leaves or dismisses: ExitBtn, then yes.
@@ -78,7 +42,7 @@ namespace Mahjong.Tests.Jobs
             using (var ann = LoggedIn(server, "ann"))
             {
                 // One round, pens at will, and the first MingTang goal 30 (Create Room stays open after it).
-                OpenCreateRoom(ann);
+                ann.OpenCreateRoom();
                 ann.Do($"click {CreateRoom}/Left/PlayTimes/0", $"click {CreateRoom}/Right/PenTimes/2", $"click {CreateRoom}/Right/MTSetUp");
                 ann.WaitFor(MTSetUp, "Confirm");
                 ann.Do($"type {MTSetUp}/Left/Bg/1/Goal 30", $"click {MTSetUp}/Bottom/Confirm");
@@ -87,7 +51,7 @@ namespace Mahjong.Tests.Jobs
                 ann.WaitFor(MTSetUp + "/Left/Bg/1", "Goal \"30\"");
                 ann.Do($"click {MTSetUp}/Bottom/Confirm");
                 ann.WaitFor(CreateRoom + "/Left/PlayTimes", "0 [x]");
-                Assert.Matches("^\\d{6}$", Create(ann));
+                Assert.Matches("^\\d{6}$", ann.Create());
                 ann.WaitFor("GameCanvas", "PenTimes \"随便碰\"", "RoomTimes \"1/1圈");
 
                 // The room's rules, read-only, and the scores so far.
@@ -117,16 +81,16 @@ namespace Mahjong.Tests.Jobs
         {
             using var server = new Server();
             using var ann = LoggedIn(server, "ann");
-            OpenCreateRoom(ann);
-            var number = Create(ann);
+            ann.OpenCreateRoom();
+            var number = ann.Create();
             string data;
             using (var bob = LoggedIn(server, "bob"))
             {
                 data = bob.Data;
-                Join(bob, number == "100000" ? "100001" : "100000");
+                bob.Join(number == "100000" ? "100001" : "100000");
                 bob.WaitFor("MainViewCanvas/MsgBox(Clone)", "房间不存在");
                 bob.Do("click MainViewCanvas/MsgBox(Clone)/Bg/Btns/1/0");
-                Join(bob, number);
+                bob.Join(number);
                 bob.WaitFor("GameCanvas/Users", "Name \"bob\"", "Name \"ann\"");
                 ann.WaitFor("GameCanvas/Users/1", "Name \"bob\"");
             }
@@ -151,8 +115,8 @@ namespace Mahjong.Tests.Jobs
             using var server = new Server();
             using var ann = LoggedIn(server, "ann");
             using var bob = LoggedIn(server, "bob");
-            OpenCreateRoom(ann);
-            Join(bob, Create(ann));
+            ann.OpenCreateRoom();
+            bob.Join(ann.Create());
             ann.WaitFor("GameCanvas/Users/1", "Name \"bob\"");
 
             Exit(ann);

@@ -18,38 +18,21 @@ namespace Mahjong.Tests.Jobs
     /// </summary>
     public class VoiceTests
     {
-        const string Layers = "MainViewCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SwitchLayers.Layers.";
         const string Tips = "GameCanvas/Dialog(Clone)/Dialogs/Assets.Resources.Prefabs.UI.DialogImple.SwitchLayers.Layers.AudioTipsLayer.prefab/Bottom/Bg";
         const string Talk = "PhoneHelper/PhoneRoot/Button";
-
-        static Client LoggedIn(Server server, string name, string gender = "Boy", params string[] options)
-        {
-            var client = new Client(server, null, options);
-            client.WaitFor(Login, "LoginBtn");
-            client.Do("click " + Login + "/SignUpBtn");
-            client.WaitFor(SignUpDialog, "SignUpBtn");
-            client.Do($"click {SignUpDialog}/Gender/{gender}", $"type {SignUpDialog}/UserName {name}", $"type {SignUpDialog}/Password pw1", $"click {SignUpDialog}/SignUpBtn");
-            client.WaitFor(Login, $"UserName \"{name}\"", "Password \"pw1\"");
-            client.LogIn(name, "pw1");
-            return client;
-        }
 
         /// <summary>
         /// Creates a room; returns its number.
         /// </summary>
         static string Open(Client owner)
         {
-            owner.Do($"click {Lobby}/Top/CreateRoomBtn");
-            owner.WaitFor(Layers + "CreateRoomLayer.prefab", "Confirm");
-            owner.Do($"click {Layers}CreateRoomLayer.prefab/Bottom/Confirm");
-            return Regex.Match(owner.WaitFor("GameCanvas/RoomID/ID", "ID \""), "\"(\\d{6})\"").Groups[1].Value;
+            owner.OpenCreateRoom();
+            return owner.Create();
         }
 
         static void Join(Client client, string number)
         {
-            client.Do($"click {Lobby}/Top/JoinRoomBtn");
-            client.WaitFor(Layers + "JoinRoomLayer.prefab", "clear");
-            client.Do(number.Select(d => $"click {Layers}JoinRoomLayer.prefab/Top/Btns/{d}").ToArray());
+            client.Join(number);
             client.WaitFor("GameCanvas/RoomID/ID", number);
         }
 
