@@ -41,14 +41,14 @@ namespace Mahjong.Tests.Jobs
             using var server = new Server();
             using (var ann = LoggedIn(server, "ann"))
             {
-                // One round, pens at will, and the first MingTang goal 30 (Create Room stays open after it).
+                // One round, pens at will, and QingYiSe's goal 15 (Create Room stays open after it).
                 ann.OpenCreateRoom();
                 ann.Do($"click {CreateRoom}/Left/PlayTimes/0", $"click {CreateRoom}/Right/PenTimes/2", $"click {CreateRoom}/Right/MTSetUp");
                 ann.WaitFor(MTSetUp, "Confirm");
-                ann.Do($"type {MTSetUp}/Left/Bg/1/Goal 30", $"click {MTSetUp}/Bottom/Confirm");
+                ann.Do($"type {MTSetUp}/Right/Bg/1/Goal 15", $"click {MTSetUp}/Bottom/Confirm");
                 ann.WaitFor(CreateRoom + "/Left/PlayTimes", "0 [x]");
                 ann.Do($"click {CreateRoom}/Right/MTSetUp");
-                ann.WaitFor(MTSetUp + "/Left/Bg/1", "Goal \"30\"");
+                ann.WaitFor(MTSetUp + "/Right/Bg/1", "Goal \"15\"");
                 ann.Do($"click {MTSetUp}/Bottom/Confirm");
                 ann.WaitFor(CreateRoom + "/Left/PlayTimes", "0 [x]");
                 Assert.Matches("^\\d{6}$", ann.Create());
@@ -56,16 +56,32 @@ namespace Mahjong.Tests.Jobs
 
                 // The room's rules, read-only, and the scores so far.
                 ann.Do("click GameCanvas/Setting");
-                ann.WaitFor(InRoom + "MTSetUpLayer.prefab/Left/Bg/1", "Goal \"30\"");
-                ann.Do($"type {InRoom}MTSetUpLayer.prefab/Left/Bg/1/Goal 5", "click GameCanvas/Dialog(Clone)/Bg", "click GameCanvas/Rank");
+                ann.WaitFor(InRoom + "MTSetUpLayer.prefab/Right/Bg/1", "Goal \"15\"");
+                ann.Do($"type {InRoom}MTSetUpLayer.prefab/Right/Bg/1/Goal 5", "click GameCanvas/Dialog(Clone)/Bg", "click GameCanvas/Rank");
                 ann.WaitFor(InRoom + "RankLayer.prefab/Top/BG/Users", "Name \"ann\"", "Total \"0\"");
                 Assert.Contains("not interactable", ann.Output);
+
+                // Dismissed; in the next room a MingTang edit taken back to the saved goal is what the room gets.
+                ann.Do("click GameCanvas/Dialog(Clone)/Bg");
+                Exit(ann);
+                ann.WaitFor("GameCanvas/MsgBox(Clone)", "房间已解散");
+                ann.Do("click GameCanvas/MsgBox(Clone)/Bg/Btns/1/0");
+                ann.WaitFor(Lobby + "/Left/Items/UserName", "ann");
+                ann.OpenCreateRoom();
+                ann.Do($"click {CreateRoom}/Right/MTSetUp");
+                ann.WaitFor(MTSetUp + "/Right/Bg/1", "Goal \"15\"");
+                ann.Do($"type {MTSetUp}/Right/Bg/1/Goal 20", $"click {MTSetUp}/Bottom/Confirm", "wait 1", $"click {CreateRoom}/Right/MTSetUp");
+                ann.WaitFor(MTSetUp + "/Right/Bg/1", "Goal \"20\"");
+                ann.Do($"type {MTSetUp}/Right/Bg/1/Goal 15", $"click {MTSetUp}/Bottom/Confirm", "wait 1");
+                ann.Create();
+                ann.Do("click GameCanvas/Setting");
+                ann.WaitFor(InRoom + "MTSetUpLayer.prefab/Right/Bg/1", "Goal \"15\"");
             }
 
             // The next login brings the saved config back; an invalid one is not saved.
             var login = (Proto_LoginRes) Post(server, new Proto_LoginReq {UserName = "ann", Password = "pw1"});
             Assert.Equal(1u, login.RoomConfig.PlayTimes);
-            Assert.Equal(30u, login.RoomConfig.HuGoals[0]);
+            Assert.Equal(15u, login.RoomConfig.HuGoals[(uint) Proto_HuItems.QingYiSe]);
             var invalid = login.RoomConfig.Clone();
             invalid.PlayTimes = 3;
             var saved = (Proto_SaveRoomConfigRes) Post(server, new Proto_SaveRoomConfigReq

@@ -84,12 +84,9 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
             Dialog.Instance.Show<MTSetUpLayer>().DialogReady = mtSetUp => mtSetUp.SetRoomConfig(_curRoomConfig, rc =>
             {
                 PlayerPrefs.SetInt(ConstLocalKey.MTAlert, 1);
-                if (!CurUser.Instance.RoomConfig.Equals(rc))
-                {
-                    // Keeps the MT edits in the working config so a later confirm compares and
-                    // saves them too.
-                    _curRoomConfig = rc;
-                }
+                // Keeps the MT edits in the working config so a later confirm compares and
+                // saves them too.
+                _curRoomConfig = rc;
             });
         }
 
