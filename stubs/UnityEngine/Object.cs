@@ -151,7 +151,11 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => (T)(object)(Below(typeof(T)).FirstOrDefault() ?? gameObject.Get(typeof(T), true));
 
-        public T[] GetComponentsInChildren<T>() => Below(typeof(T)).Cast<T>().ToArray();
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+
+        // As in Unity: only the components of objects active in the hierarchy, unless includeInactive.
+        public T[] GetComponentsInChildren<T>(bool includeInactive) =>
+            (includeInactive || gameObject.activeInHierarchy ? Below(typeof(T), !includeInactive) : Enumerable.Empty<Component>()).Cast<T>().ToArray();
 
         public void GetComponentsInChildren<T>(List<T> results)
         {
@@ -159,9 +163,9 @@ namespace UnityEngine
             results.AddRange(GetComponentsInChildren<T>());
         }
 
-        // This object, then every descendant whose own activeSelf is set (MsgBox reads an inactive group).
-        IEnumerable<Component> Below(Type type) =>
-            transform.All(true).SelectMany(t => t.gameObject.components).Where(c => !c.destroyed && type.IsInstanceOfType(c));
+        // This object, then every descendant (with activeOnly, those whose own activeSelf is set).
+        IEnumerable<Component> Below(Type type, bool activeOnly = true) =>
+            transform.All(activeOnly).SelectMany(t => t.gameObject.components).Where(c => !c.destroyed && type.IsInstanceOfType(c));
 
         // A shallow copy; listeners added in code are not copied.
         internal virtual Component Clone(GameObject owner)

@@ -124,9 +124,10 @@ namespace Mahjong.UI.StaticUI
             }
             var root = _btnsRoot.Find(res.Length.ToString());
             // Texts and buttons pair up by hierarchy order, so the group needs at least as many of
-            // each as there are results.
-            var texts = root.GetComponentsInChildren<Text>();
-            var buttons = root.GetComponentsInChildren<Button>();
+            // each as there are results. The box and the group are still hidden here, so inactive
+            // ones are included.
+            var texts = root.GetComponentsInChildren<Text>(true);
+            var buttons = root.GetComponentsInChildren<Button>(true);
             root.gameObject.SetActive(true);
 
             for (int i = 0; i < res.Length; i++)
