@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -26,6 +27,13 @@ namespace Mahjong.Tests.Jobs
 
         public string Host { get; }
         readonly Process _process;
+
+        static Server()
+        {
+            // The clients keep the password encrypted with the user's DPAPI key, which Mono makes at
+            // its first use; made here first, clients started side by side do not each make one.
+            ProtectedData.Protect(new byte[1], null, DataProtectionScope.CurrentUser);
+        }
 
         public Server(params string[] options) : this(Path.Combine(Root, "stubs/MahjongServer", Build, "net48"), options)
         {

@@ -23,6 +23,8 @@ namespace Mahjong.Tests.Jobs
                 client.Do($"click {Login}/AutoLogin");
                 client.LogIn("ann", "pw1");
             }
+            // The password is kept for the next start, but not in plain text.
+            Assert.DoesNotContain("pw1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
             using var again = new Client(server, data);
             again.WaitFor(Lobby + "/Left/Items/UserName", "ann");
         }

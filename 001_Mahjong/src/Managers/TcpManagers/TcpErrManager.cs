@@ -4,6 +4,7 @@ using Mahjong.CS_Share;
 using Mahjong.Managers.HttpManagers;
 using Mahjong.Managers.PhoneManagers;
 using Mahjong.StaticData;
+using Mahjong.StaticHelpers;
 using Mahjong.UI.StaticUI;
 using Proto.ProtoInterface;
 using Proto.ProtoTransfers;
@@ -43,7 +44,7 @@ namespace Mahjong.Managers.TcpManagers
                     CurUser.Instance.Clear();
                     // Logs in again over HTTP with the credentials saved in PlayerPrefs.
                     Https.Instance.SendMsg(
-                        InterfaceGene.GeneLoginReq(PlayerPrefs.GetString("UserName"), PlayerPrefs.GetString("Password")));
+                        InterfaceGene.GeneLoginReq(PlayerPrefs.GetString("UserName"), SecretPrefs.GetString("Password")));
                     break;
                 }
                 case Proto_ErrorIds.InvalidOp:

@@ -80,7 +80,7 @@ namespace Mahjong.Scenes.EnterGame {
         private void InitDefaultInfo() {
             _autoLogin.isOn = PlayerPrefs.GetInt("AutoLogin") == 1;
             _userName.text = PlayerPrefs.GetString("UserName");
-            _password.text = PlayerPrefs.GetString("Password");
+            _password.text = SecretPrefs.GetString("Password");
 
             var isTestModel = PlayerPrefs.GetInt("TestModel", 0) == 1;
             _testRoot.gameObject.SetActive(isTestModel);
@@ -94,7 +94,7 @@ namespace Mahjong.Scenes.EnterGame {
 
         private void OnLoginSucceed() {
             PlayerPrefs.SetString("UserName", _userName.text);
-            PlayerPrefs.SetString("Password", _password.text);
+            SecretPrefs.SetString("Password", _password.text);
         }
 
         private IEnumerator InitGameAsync() {

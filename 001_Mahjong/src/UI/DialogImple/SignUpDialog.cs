@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using Mahjong.CS_Share;
 using Mahjong.Managers.HttpManagers;
+using Mahjong.StaticHelpers;
 using Mahjong.UI.DialogBase;
 using Mahjong.UI.StaticUI;
 using Proto.ProtoInterface;
@@ -45,7 +46,7 @@ namespace Mahjong.UI.DialogImple
         private void OnRegistSucceed()
         {
             PlayerPrefs.SetString("UserName", _signUpUserName.text);
-            PlayerPrefs.SetString("Password", _signUpPassword.text);
+            SecretPrefs.SetString("Password", _signUpPassword.text);
             AlertText.Instance.Show("注册成功!");
             Dialog.Instance.CloseCur(false);
         }
