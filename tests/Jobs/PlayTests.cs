@@ -158,6 +158,8 @@ namespace Mahjong.Tests.Jobs
             ann.WaitFor(Choose, "Hu");
             ann.Do($"click {Choose}/Hu");
             ann.WaitFor(HuDialog + "/RawImage/Left", "杠后花", "Goal \"9\"", "硬独(加倍)", "Goal \"40\"");
+            // The doubled item leads, though its own goal is lower.
+            Assert.Contains("硬独(加倍)", ann.Show(HuDialog + "/RawImage/Left/0/0"));
             ann.WaitFor(HuDialog + "/RawImage/Right/Users", "\"ann\"", "\"120\"", "\"-40\"");
 
             // The next hand: ann deals again and plays it out to a draw, then the next one.
@@ -226,6 +228,9 @@ namespace Mahjong.Tests.Jobs
             ann.Do($"click {Choose}/Hu");
             ann.WaitFor(HuDialog + "/RawImage/Right/Users/0", "ann", "\"39\"");
             ann.WaitFor(HuDialog + "/Title", "北(1庄)");
+            // The previous hand, picked while this one's goals still fill in, shows its own alone.
+            ann.Do($"click {HuDialog}/Arrow/ArrowLeft", "wait 4");
+            Assert.Contains("Goal \"8\"", ann.Show(HuDialog + "/RawImage/Left/2"));
             ann.Do($"click {HuDialog}/ConfirmBtn");
             ann.WaitFor("GameCanvas/AlertText(Clone)", "本局游戏已结束");
             return number;

@@ -256,6 +256,8 @@ namespace Mahjong.UI.DialogImple
 
         private void SetHuInfoNoAnim(Proto_HuInfo huInfo = null)
         {
+            // A fill still running for another hu stops, so it writes nothing over this one.
+            StopAllCoroutines();
             HandleSetHuInfo(huInfo).HandleDirect();
         }
 
@@ -310,8 +312,12 @@ namespace Mahjong.UI.DialogImple
             huItems.Sort();
             var huGoals = _roomConfig.HuGoals;
 
+            // Doubled items first, then the higher goals.
             huItems.Sort((i1, i2) =>
-                _roomConfig.DoubleGoalHuItems.Contains(i2) ? 1 : (int) (huGoals[(uint) i2] - huGoals[(uint) i1]));
+            {
+                var doubled = _roomConfig.DoubleGoalHuItems.Contains(i2).CompareTo(_roomConfig.DoubleGoalHuItems.Contains(i1));
+                return doubled != 0 ? doubled : (int) (huGoals[(uint) i2] - huGoals[(uint) i1]);
+            });
 
             var huItemCount = new Dictionary<Proto_HuItems, int>();
             foreach (var huItem in huItems)
