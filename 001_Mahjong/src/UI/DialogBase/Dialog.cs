@@ -124,6 +124,13 @@ namespace Mahjong.UI.DialogBase
           DestroyDialog(dialog.BaseDialog, true);
         }
       }
+      // Dialogs still in their close animation go too; left in the list, Update would reach them
+      // after the scene that holds them is gone.
+      foreach (IDialogLoad dialog in _waitAnimToDestroy)
+      {
+        DestroyDialog(dialog.BaseDialog, true);
+      }
+      _waitAnimToDestroy.Clear();
       _curShow = null;
       //清除所有弹出窗口
       _dialogsRoot.DetachChildren();
@@ -299,6 +306,9 @@ namespace Mahjong.UI.DialogBase
 
     public void CloseAll(bool noAnim = false)
     {
+      // The current dialog is closed while it is still in the stack, so it is cached once its
+      // close animation ends.
+      HandleCloseCur(noAnim);
       while (_dialogStack.Count > 0)
       {
         IDialogLoad dialog = _dialogStack.Pop();
@@ -307,7 +317,6 @@ namespace Mahjong.UI.DialogBase
           DestroyDialog(dialog.BaseDialog);
         }
       }
-      HandleCloseCur(noAnim);
     }
   }
 
