@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Mahjong.CS_Share;
 using Mahjong.CS_Share.Enums;
 using Mahjong.CS_Share.Statics;
 using Proto.ProtoInterface;
@@ -58,6 +61,14 @@ namespace Mahjong.Tests
             Assert.Equal(3, rd.LastPopRealUserIndex);
             Assert.Equal(302, rd.LastPos);
             Assert.Equal(133, rd.CurCount);
+        }
+
+        [Fact]
+        public void RoomDataKeepsOneWallPerSeat()
+        {
+            var walls = new[] { new List<int> { 110 }, new List<int> { 120 }, new List<int> { 130 }, new List<int> { 140 } };
+            var rd = InterfaceEntityGene.GeneRoomData(1, Proto_RoomType.Friend, Proto_CoinType.Free, RoomConfigEx.DefaultConfig, 100000, 1, walls, 0);
+            Assert.Equal(new[] { 110, 120, 130, 140 }, rd.UnUsed.Select(w => w.Sint32.Single()));
         }
 
         [Fact]

@@ -91,9 +91,8 @@ namespace Mahjong.CS_Share {
 				o.UserConnects.Add( false );
 				o.Used.Add( new _Arr_sint32() );
 				o.UnNUsing.Add( new _Arr_sint32() );
-				// These four empty arrays are appended after the ones copied from unUsed, so
-				// UnUsed ends up with unUsed.Length + 4 entries rather than one per seat.
-				o.UnUsed.Add( new _Arr_sint32() );
+				// UnUsed already holds the seats copied from unUsed; only the missing ones are added.
+				if ( i >= unUsed.Length ) o.UnUsed.Add( new _Arr_sint32() );
 				o.FaCount.Add( 0 );
 				o.RoomUsers.Add( new Proto_User() );
 			}

@@ -995,7 +995,9 @@ namespace Mahjong.CS_Share.HuPaiHelpers
 
     private void Remove3Zhong()
     {
-      if (_changedZhongCount > 0)
+      // The same test as the one that chose to set three zhong aside: the wildcard-face copies only
+      // when there are three of them, else the three ZHONG_NUM tiles.
+      if (_changedZhongCount >= 3)
       {
         for (int i = 0; i < 3; i++)
         {
