@@ -85,7 +85,8 @@ namespace Mahjong.Managers
                     // error
                     if (_isAbord)
                     {
-                        Thread.ResetAbort();
+                        // Only an abort can be reset; a thread ended by the closed link just returns.
+                        if (e is ThreadAbortException) Thread.ResetAbort();
                         return;
                     }
 
@@ -106,7 +107,8 @@ namespace Mahjong.Managers
                     // error
                     if (_isAbord)
                     {
-                        Thread.ResetAbort();
+                        // Only an abort can be reset; a thread ended by the closed link just returns.
+                        if (e is ThreadAbortException) Thread.ResetAbort();
                         return;
                     }
 
@@ -135,7 +137,8 @@ namespace Mahjong.Managers
 
         /// <summary>
         /// Repeated calls do nothing. Flags are set before the semaphore is disposed; threads are
-        /// aborted once the disconnect completes, or at once if it fails to start.
+        /// aborted and the client closed once the disconnect completes, or at once if it fails to
+        /// start.
         /// </summary>
         public void Abort()
         {
@@ -159,6 +162,7 @@ namespace Mahjong.Managers
                     _sendThread?.Abort();
                     _getThread?.Abort();
                     _heartBeaThread?.Abort();
+                    _tcpClient.Close();
                 }, null);
             }
             catch (Exception e)
@@ -167,6 +171,7 @@ namespace Mahjong.Managers
                 _sendThread?.Abort();
                 _getThread?.Abort();
                 _heartBeaThread?.Abort();
+                _tcpClient.Close();
 
                 LogEx.Instance.LogWarn("PhoneTcpAbordErr", e);
             }
@@ -189,7 +194,8 @@ namespace Mahjong.Managers
                     // error
                     if (_isAbord)
                     {
-                        Thread.ResetAbort();
+                        // Only an abort can be reset; a thread ended by the closed link just returns.
+                        if (e is ThreadAbortException) Thread.ResetAbort();
                         return;
                     }
 
@@ -242,10 +248,13 @@ namespace Mahjong.Managers
             // read session id long
             var sessionBuffer = new byte[8];
             int sessionDone = 0;
-            // Read may return fewer bytes than asked, so it loops until all 8 arrive.
+            // Read may return fewer bytes than asked, so it loops until all 8 arrive; 0 means the
+            // server closed the link.
             while (sessionDone < sessionBuffer.Length)
             {
-                sessionDone += _tcpStream.Read(sessionBuffer, sessionDone, sessionBuffer.Length - sessionDone);
+                var read = _tcpStream.Read(sessionBuffer, sessionDone, sessionBuffer.Length - sessionDone);
+                if (read == 0) throw new EndOfStreamException("server closed before the session id");
+                sessionDone += read;
             }
 
             // BitConverter uses the machine's byte order.

@@ -78,7 +78,8 @@ namespace Mahjong.Managers
                 {
                     if (_isAbord)
                     {
-                        Thread.ResetAbort();
+                        // Only an abort can be reset; a thread ended by the closed link just returns.
+                        if (e is ThreadAbortException) Thread.ResetAbort();
                         return;
                     }
 
@@ -96,7 +97,8 @@ namespace Mahjong.Managers
                 {
                     if (_isAbord)
                     {
-                        Thread.ResetAbort();
+                        // Only an abort can be reset; a thread ended by the closed link just returns.
+                        if (e is ThreadAbortException) Thread.ResetAbort();
                         return;
                     }
 
@@ -130,7 +132,8 @@ namespace Mahjong.Managers
                 {
                     if (_isAbord)
                     {
-                        Thread.ResetAbort();
+                        // Only an abort can be reset; a thread ended by the closed link just returns.
+                        if (e is ThreadAbortException) Thread.ResetAbort();
                         return;
                     }
 
@@ -174,6 +177,7 @@ namespace Mahjong.Managers
                         _sendThread?.Abort();
                         _getThread?.Abort();
                         _heartBeaThread?.Abort();
+                        _tcpClient.Close();
                     },
                     null);
             }
@@ -182,6 +186,7 @@ namespace Mahjong.Managers
                 _sendThread?.Abort();
                 _getThread?.Abort();
                 _heartBeaThread?.Abort();
+                _tcpClient.Close();
                 LogEx.Instance.LogWarn("TcpAbordErr", e);
             }
         }

@@ -17,13 +17,14 @@ namespace Mahjong.CS_Share.Entities
 
         public new void Enqueue(T item)
         {
-            if (_disposed)
-                return;
+            // Checked and released under the lock that Dispose takes, so no Release can follow it.
             lock (this)
             {
+                if (_disposed)
+                    return;
                 base.Enqueue(item);
+                _dequeueSemaphore.Release(1);
             }
-            _dequeueSemaphore.Release(1);
         }
 
         public new T Dequeue()
@@ -41,8 +42,11 @@ namespace Mahjong.CS_Share.Entities
         {
             // Enqueues a default item to wake one blocked Dequeue before shutdown.
             Enqueue(default(T));
-            _disposed = true;
-            _dequeueSemaphore.Dispose();
+            lock (this)
+            {
+                _disposed = true;
+                _dequeueSemaphore.Dispose();
+            }
         }
     }
 }
