@@ -33,13 +33,12 @@ namespace Mahjong.Entities
             get
             {
                 // While the player must play, the last drawn tile is moved to the end of the list
-                // so it shows apart from the sorted hand.
+                // so it shows apart from the sorted hand; one already played is not put back.
                 if (PlayWaitting)
                 {
                     if (_normalItems.Last() != LastGetShowNum)
                     {
-                        _normalItems.Remove(LastGetShowNum);
-                        _normalItems.Add(LastGetShowNum);
+                        if (_normalItems.Remove(LastGetShowNum)) _normalItems.Add(LastGetShowNum);
                     }
                 }
                 return _normalItems;

@@ -10,8 +10,8 @@ namespace Mahjong.StaticData
         public static CurRoom Instance { get; private set; } = new CurRoom();
 
         /// <summary>
-        /// Replaces the singleton, but the assignments below go to the old instance, not the new
-        /// one.
+        /// Replaces the singleton; the deleted game id is read from the old instance and kept on the
+        /// new one.
         /// </summary>
         public void Clear(ulong lastDeleteGameId = 0)
         {
@@ -21,7 +21,7 @@ namespace Mahjong.StaticData
                 // Defaults to the current room id when no id is given.
                 lastDeleteGameId = SelfRoomData.RoomData.RoomId;
             }
-            LastDeleteGameId = lastDeleteGameId;
+            Instance.LastDeleteGameId = lastDeleteGameId;
             GameController.Instance.SwitchScene(SceneNames.MainView);
         }
 

@@ -80,13 +80,14 @@ namespace Mahjong.StaticHelpers
         }
 
         /// <summary>
-        /// Returns null and sets alpha at once when already within 0.01 of the target; otherwise it
-        /// changes at a constant rate per second.
+        /// Returns null and sets alpha at once (ending an earlier change) when already within 0.01 of
+        /// the target; otherwise it changes at a constant rate per second.
         /// </summary>
         public WaitForSeconds ChangeAlphaTo(CanvasGroup canvasGroup, float end, float second)
         {
             if (Mathf.Abs(end - canvasGroup.alpha) < TOLERANCE)
             {
+                _alphaChangeMsgs.Remove(canvasGroup);
                 canvasGroup.alpha = end;
                 return null;
             }
@@ -155,8 +156,8 @@ namespace Mahjong.StaticHelpers
 
                 var alpha = value.Diff * Time.deltaTime;
                 key.alpha += alpha;
-                // Stops when alpha gets within 0.01 of the target.
-                if (Mathf.Abs(key.alpha - value.End) < TOLERANCE)
+                // Stops when alpha gets within 0.01 of the target, or a step takes it past it.
+                if (Mathf.Abs(key.alpha - value.End) < TOLERANCE || (key.alpha - value.End) * value.Diff > 0)
                 {
                     key.alpha = value.End;
                     removing.Add(key);

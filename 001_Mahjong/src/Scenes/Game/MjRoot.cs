@@ -790,14 +790,14 @@ namespace Mahjong.Scenes.Game
                 for (var j = 0; j < tempList.Sint32.Count; j++)
                 {
                     var itemNum = tempList.Sint32[j];
-                    // Zero entries keep their slot index, so later tiles stay at the same pile
-                    // positions as when they were played.
+                    // Zero entries are skipped: each tile takes the slot of its child index, as a
+                    // tile played later takes the slot of the pile's child count.
                     if (itemNum != 0)
                     {
                         var itemShowNum = itemNum.ToShowNum();
                         var tempItem = AllMjItems.Instance.GetItemByInt(itemShowNum);
                         tempItem.SetParentEx(tempParent);
-                        tempItem.localPosition = MjHelper.GetUsedPos(j);
+                        tempItem.localPosition = MjHelper.GetUsedPos(tempParent.childCount - 1);
                     }
                 }
             }

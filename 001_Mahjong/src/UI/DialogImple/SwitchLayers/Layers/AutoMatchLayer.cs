@@ -342,8 +342,8 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
 
         private void SetRightGroupInfoListItem(ulong groupId)
         {
-            // Throws if groupId has no bound row or no cached info; callers must only pass joined
-            // groups.
+            // Group info can change for a group that has no bound row yet; those are skipped.
+            if (!_rightGroupInfoScrollItem.ContainsKey(groupId)) return;
             Transform trsf = _rightGroupInfoScrollItem[groupId];
             Proto_GroupInfo groupInfo = CurUser.Instance.AllGroupInfos[groupId];
             // The warning marker shows only for the owner when join requests are pending.
