@@ -1,11 +1,12 @@
 // Stand-in for the Unity engine: web requests (a real HTTP GET), and the analytics namespace the scripts name.
+using System;
 using System.Net;
 using System.Text;
 using System.Threading;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         string url;
 
@@ -44,6 +45,11 @@ namespace UnityEngine.Networking
                 op.done = true;
             });
             return op;
+        }
+
+        // Unity frees the request's native buffers here; the stand-in holds none.
+        public void Dispose()
+        {
         }
     }
 

@@ -43,6 +43,8 @@ namespace Mahjong.Implements
             return;
 #else
             Debug.LogError("No Gene Log File!!");
+            // No file is written, so the queue takes nothing.
+            _msgQueue.Dispose();
 #endif
         }
 
@@ -137,7 +139,7 @@ namespace Mahjong.Implements
             foreach (var item in logMsgs)
             {
                 Debug.LogWarning(item);
-                _msgQueue.Enqueue(new LogItem(LoggerType.NetDetail, item));
+                _msgQueue.Enqueue(new LogItem(LoggerType.Net, item));
             }
         }
 
@@ -147,7 +149,7 @@ namespace Mahjong.Implements
             foreach (var item in logMsgs)
             {
                 Debug.Log(item);
-                _msgQueue.Enqueue(new LogItem(LoggerType.Net, item));
+                _msgQueue.Enqueue(new LogItem(LoggerType.NetDetail, item));
             }
         }
     }

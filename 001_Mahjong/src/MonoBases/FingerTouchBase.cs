@@ -149,9 +149,9 @@ namespace Mahjong.MonoBases
                 }
             }
 
-            // Hold fires once per object. The 0.3 s counts from the press, so sliding onto another
-            // object after that reports hold on it at once.
-            if (_curTrsf != _holdTrsf)
+            // Hold fires once per object, never for nothing. The 0.3 s counts from the press, so
+            // sliding onto another object after that reports hold on it at once.
+            if (_curTrsf && _curTrsf != _holdTrsf)
             {
                 // hold
                 if (HoldValid())

@@ -39,7 +39,7 @@ namespace Mahjong.StaticHelpers
         yield break;
       }
       _updatedServerIp = true;
-      UnityWebRequest tmpReq = UnityWebRequest.Get("http://server-info.example/serverip");
+      using UnityWebRequest tmpReq = UnityWebRequest.Get("http://server-info.example/serverip");
       yield return tmpReq.SendWebRequest();
       if (tmpReq.result == UnityWebRequest.Result.Success)
       {

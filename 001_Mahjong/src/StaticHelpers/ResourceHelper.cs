@@ -11,7 +11,8 @@ namespace Mahjong.StaticHelpers
     /// </summary>
     public class ResLoader<T> : IEnumerator
     {
-        private bool _finish;
+        // Volatile, so ResData written before it on the pool thread is seen with it.
+        private volatile bool _finish;
         public T ResData { get; private set; }
         public void Finish(T data)
         {

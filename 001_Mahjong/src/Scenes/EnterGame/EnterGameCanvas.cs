@@ -70,6 +70,7 @@ namespace Mahjong.Scenes.EnterGame {
 
         protected override void OnDestroy() {
             base.OnDestroy();
+            HttpActions.Instance.CheckVersionSucceed -= OnCheckVersionSucceed;
             HttpActions.Instance.LoginSucceed -= OnLoginSucceed;
         }
 

@@ -240,6 +240,8 @@ namespace Mahjong.Scenes.Game {
                 yield return null;
             }
 
+            // A second click while the first waited finds the tile already played.
+            if (UpIndex == UP_INDEX_NONE) yield break;
             _clickUpIndex = UpIndex;
             UpIndex = UP_INDEX_NONE;
 

@@ -47,6 +47,8 @@ namespace Mahjong.UI.DialogImple.SwitchLayers.Layers
 
             public void SetInfo(string name, int total, int win, int lose, int goal)
             {
+                // A row may be highlighted from an earlier rank.
+                _special.SetActive(false);
                 _name.text = name;
                 _total.text = total.ToString();
                 _win.text = win.ToString();
